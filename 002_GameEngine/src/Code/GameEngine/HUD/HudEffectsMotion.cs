@@ -1,0 +1,4 @@
+namespace GameEngine.HUD
+{
+    public enum HudEffectsMotion { Linear, Smooth, EaseOut }
+}

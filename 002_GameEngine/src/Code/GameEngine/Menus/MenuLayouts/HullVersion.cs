@@ -1,0 +1,4 @@
+namespace GameEngine.Menus.MenuLayouts
+{
+	public enum HullVersion { CreditsHull, OptionsHull, UnlockGameHull, PostGameHull }
+}

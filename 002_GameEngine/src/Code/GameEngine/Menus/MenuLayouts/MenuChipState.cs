@@ -1,0 +1,10 @@
+namespace GameEngine.Menus.MenuLayouts
+{
+	public enum MenuChipState
+	{ 
+		Normal,
+		InFocus,
+		Special,
+		WaitingForNormalization
+	}
+}

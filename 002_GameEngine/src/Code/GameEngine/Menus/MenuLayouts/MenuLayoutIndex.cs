@@ -1,0 +1,6 @@
+using System;
+
+namespace GameEngine.Menus.MenuLayouts
+{
+    public enum MenuLayoutIndex { Options, Credits, BuyGame, Music, Random, PostGame }
+}

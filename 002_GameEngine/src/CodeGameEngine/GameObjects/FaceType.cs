@@ -1,0 +1,4 @@
+namespace GameEngine
+{
+	public enum FaceType { Static, Video, Scene }
+}

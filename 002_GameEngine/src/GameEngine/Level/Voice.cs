@@ -1,0 +1,9 @@
+namespace GameEngine
+{
+	/// <summary>
+	/// Generic <see cref="Voice">Voice</see>
+	/// </summary>
+	public class Voice
+	{
+	}
+}

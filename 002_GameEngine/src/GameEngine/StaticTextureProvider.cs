@@ -1,0 +1,69 @@
+using System;
+using Microsoft.Xna.Framework.Graphics;
+using Xen.Graphics;
+using Xen;
+using Microsoft.Xna.Framework;
+using GameEngine.Core;
+
+namespace GameEngine
+{
+    public class StaticTextureProvider : AbstractTextureProvider
+    {
+
+        public StaticTextureProvider(MediaContentDescription mediaCD) :
+            this(mediaCD, null) { }
+
+
+
+        public StaticTextureProvider(MediaContentDescription mediaCD, ContentRegister contentRegister) :
+            this(mediaCD, contentRegister, false) { }
+
+        public StaticTextureProvider(MediaContentDescription mediaCD, ContentRegister contentRegister, bool assynchronousLoad)
+            : base(mediaCD, contentRegister, assynchronousLoad)
+        {
+            if (contentRegister == null)
+            {
+                if (mediaCD.MediaID == MediaContentDescription.InvalidMediaID)
+                {
+                    texture = GraphicsEngine.NullTex2D;
+                }
+                else
+                {
+                    texture = (Texture2D)MediaLoaderComponent.MediaDictionary[mediaCD.MediaID];
+                }
+                loadingComplete = true;
+            }
+            else if (assynchronousLoad)
+            {
+                LoaderManager.BeginLoadContent(this, ContentReg, FinishedLoad, this);
+            }
+            else
+            {
+                // Tell the content loader to load the texture
+                LoaderManager.SynchronousLoadContent(this, ContentReg);
+            }
+        }
+        public override void LoadContent(ContentState state)
+        {
+            if (mediaCD.MediaID == MediaContentDescription.InvalidMediaID)
+            {
+                texture = GraphicsEngine.NullTex2D;
+            }
+            else if (mediaCD.Type == MediaType.Static2D)
+            {
+                texture = state.Load<Texture2D>(@"Images\" + mediaCD.GetMediaId() + "-2d");
+            }
+            else
+            {
+                texture = state.Load<Texture2D>(@"Images\" + mediaCD.GetMediaId());
+            }
+            if (!assynchronousLoad)
+                loadingComplete = true;
+        }
+        public override void Dispose()
+        {
+            texture = null;
+            base.Dispose();
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using Xen;
+
+namespace GameEngine
+{
+    public class GameObjectManager
+    {
+        readonly List<GameObject> _listObjects;
+
+        public GameObjectManager()
+        {
+            _listObjects = new List<GameObject>(32);
+        }
+
+
+        public void PreUpdate(UpdateState state)
+        {
+            //Initiallize
+            foreach (GameObject g in _listObjects)
+            {
+                GameObject gameObject = g as GameObject;
+                gameObject.Initialise();
+            }
+            //LoadContent
+            foreach (GameObject g in _listObjects)
+            {
+                GameObject gameObject = g as GameObject;
+                Core.LoaderManager.SynchronousLoadContent(gameObject, Core.GameEngine.Content);
+            }
+
+            _listObjects.Clear();
+        }
+
+
+        public void Add(GameObject g)
+        {
+            _listObjects.Add(g);
+        }
+    }
+}

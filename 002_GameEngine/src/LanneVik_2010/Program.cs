@@ -1,0 +1,16 @@
+namespace GameEngine
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main( string[] args)
+        {
+            using (GameEngine game = new GameEngine())
+            {
+                game.Run();
+            }
+        }
+    }
+}
