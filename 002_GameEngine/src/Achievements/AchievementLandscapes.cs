@@ -8,8 +8,8 @@ namespace GameEngine.Achievements
 
         public override bool CheckDone(PlayerScore score)
         {
-            return (MediaProvider.SizeOfMediaIDListByTheme(score.SolvedMediaIDList, MediaTheme.Landscape) 
-                == MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Landscape));
+            return (MediaProvider.SizeOfMediaIDListByTheme(score.SolvedMediaIDList, MediaTheme.Landscapes) 
+                == MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Landscapes));
         }
     }
 }

@@ -6,7 +6,6 @@ using Xen.Graphics;
 using Xen.Ex.Graphics2D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using XmlImporter;
 
 namespace GameEngine
 {

@@ -106,7 +106,7 @@ namespace GameEngine
 				MediaContentDescription pDescription = MediaList[rand];
 				uint pMediaID = MediaList[rand].MediaID;
 				
-				if(this.mediaTheme == MediaTheme.MixedTheme || this.mediaTheme == MediaTheme.Invalid  || 
+				if(this.mediaTheme == MediaTheme.Random || this.mediaTheme == MediaTheme.Unsolved  || 
 					pDescription.Themes.Contains(this.mediaTheme))//If the mode is mixed always return true;
 				{
 					cond1 = true;
@@ -117,7 +117,7 @@ namespace GameEngine
 					cond2 = true;
 				}
 				
-				if(mediaExceptionList != null && this.mediaTheme == MediaTheme.Invalid)
+				if(mediaExceptionList != null && this.mediaTheme == MediaTheme.Unsolved)
 				{
 					if(mediaExceptionList.Contains(pMediaID))
 					{
@@ -146,14 +146,14 @@ namespace GameEngine
 						}
 							rand = MediaList.IndexOf(des); // use first acceptable media found
 
-						if(mediaExceptionList != null && this.mediaTheme == MediaTheme.Invalid)
+						if(mediaExceptionList != null && this.mediaTheme == MediaTheme.Unsolved)
 						{
 							if(!mediaExceptionList.Contains(des.MediaID))
 							{
 								break;
 							}
 						}
-						else if(des.Themes.Contains(this.mediaTheme) || this.mediaTheme == MediaTheme.MixedTheme)//If the theme is acceptable
+						else if(des.Themes.Contains(this.mediaTheme) || this.mediaTheme == MediaTheme.Random)//If the theme is acceptable
 						{
 							break;//use this media
 						}

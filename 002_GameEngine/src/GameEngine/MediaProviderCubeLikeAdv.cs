@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using Xen;
-using Xen.Graphics.Shader;
 using Xen.Camera;
 using Xen.Graphics;
 

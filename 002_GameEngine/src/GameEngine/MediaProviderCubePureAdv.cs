@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Media;
 using Xen;
 using Xen.Camera;
 using Xen.Graphics;
-using Xen.Graphics.State;
 
 
 namespace GameEngine

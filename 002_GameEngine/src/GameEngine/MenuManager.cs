@@ -6,9 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Camera;
 using Xen.Ex.Graphics2D;
-using Xen.Ex.Graphics2D.System25;
 
-using GameEngine.Mappers;
 
 
 namespace GameEngine

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Xen.Graphics;
 using Xen;
 using Microsoft.Xna.Framework;
-using GameEngine.Core;
 
 namespace GameEngine
 {
@@ -25,7 +24,7 @@ namespace GameEngine
             {
                 if (mediaCD.MediaID == MediaContentDescription.InvalidMediaID)
                 {
-                    texture = GraphicsEngine.NullTex2D;
+                    texture = Core.GraphicsEngine.NullTex2D;
                 }
                 else
                 {
@@ -35,21 +34,21 @@ namespace GameEngine
             }
             else if (assynchronousLoad)
             {
-                LoaderManager.BeginLoadContent(this, ContentReg, FinishedLoad, this);
+                Core.LoaderManager.BeginLoadContent(this, ContentReg, FinishedLoad, this);
             }
             else
             {
                 // Tell the content loader to load the texture
-                LoaderManager.SynchronousLoadContent(this, ContentReg);
+                Core.LoaderManager.SynchronousLoadContent(this, ContentReg);
             }
         }
         public override void LoadContent(ContentState state)
         {
             if (mediaCD.MediaID == MediaContentDescription.InvalidMediaID)
             {
-                texture = GraphicsEngine.NullTex2D;
+                texture = Core.GraphicsEngine.NullTex2D;
             }
-            else if (mediaCD.Type == MediaType.Static2D)
+            else if (mediaCD.Type == MediaType.Cube)
             {
                 texture = state.Load<Texture2D>(@"Images\" + mediaCD.GetMediaId() + "-2d");
             }

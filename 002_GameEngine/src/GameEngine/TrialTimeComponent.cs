@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Collections.Generic;
 using Xen;
-using Xen.Input.Standard;
 using GameEngine;
 
 namespace GameEngine

@@ -140,22 +140,22 @@ namespace GameEngine
         {
             switch (theme)
             {
-                case MediaTheme.City:
+                case MediaTheme.Urban:
                     this._targetMenuChipBorderColor = new Color(129, 154, 171, 255);
                     break;
-                case MediaTheme.Children:
+                case MediaTheme.Nature:
                     this._targetMenuChipBorderColor = new Color(154, 204, 106, 255);
                     break;
-                case MediaTheme.Collage:
+                case MediaTheme.Abstract:
                     this._targetMenuChipBorderColor = new Color(138, 181, 155, 255);
                     break;
-                case MediaTheme.Orang:
+                case MediaTheme.Flowers:
                     this._targetMenuChipBorderColor = new Color(204, 148, 82, 255);
                     break;
-                case MediaTheme.Soothing:
+                case MediaTheme.Landscapes:
                     this._targetMenuChipBorderColor = new Color(138, 181, 155, 255);
                     break;
-                case MediaTheme.AllThemes:
+                case MediaTheme.Random:
                     //// Grey
                     this._targetMenuChipBorderColor = new Color(130, 143, 148);
                     break;
@@ -170,25 +170,25 @@ namespace GameEngine
         {
             switch (theme)
             {
-                case MediaTheme.City:
+                case MediaTheme.Urban:
                     this._targetfancyBackColor = new Color(168, 200, 222, 255);
                     break;
-                case MediaTheme.Children:
+                case MediaTheme.Nature:
                     this._targetfancyBackColor = new Color(193, 255, 133, 255);
                     break;
-                case MediaTheme.Collage:
+                case MediaTheme.Abstract:
                     this._targetfancyBackColor = new Color(177, 232, 199, 255);
                     break;
-                case MediaTheme.Orang:
+                case MediaTheme.Flowers:
                     this._targetfancyBackColor = new Color(255, 185, 102, 255);
                     break;
-                case MediaTheme.Soothing:
+                case MediaTheme.Landscapes:
                     this._targetfancyBackColor = new Color(177, 232, 199, 255);
                     break;
                 case MediaTheme.Own:
                     this._targetfancyBackColor = Color.AliceBlue;
                     break;
-                case MediaTheme.AllThemes:
+                case MediaTheme.Random:
                     //// Grey
                     this._targetfancyBackColor = new Color(174, 191, 198);
                     break;

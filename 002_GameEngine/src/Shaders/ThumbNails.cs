@@ -4,7 +4,7 @@ namespace GameEngine
 
     using Microsoft.Xna.Framework;
 
-    using GameEngine.Shaders;
+    using global::GameEngine.Shaders;
     
     using Xen;
     using Xen.Ex.Graphics2D;

@@ -5,18 +5,12 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Ex.Graphics2D;
-using Xen.Helpers;
 using Xen.Camera;
 using Xen.Graphics;
 using Xen.Ex.Graphics;
-using Xen.Graphics.Modifier;
-using Xen.Graphics.State;
 using Xen.Input.State;
-using Xen.Graphics.ComplexEffect;
 using Microsoft.Xna.Framework.GamerServices;
-using Core = GameEngine.CoreLink;
 using GameEngine.GlobalComponents;
-using GameEngine.Helpers;
 using Xen.Threading;
 
 namespace GameEngine

@@ -28,7 +28,10 @@ namespace GameEngine
         Urban, //4
         Abstract, //5
         Random, //6
-        NumOfThemes //7
+        NumOfThemes, //7
+        Videos, // gallery filter: videos of every theme
+        Trial, // the trial's fixed pictures
+        Own // colour theme taken from a picture
     }
 
     /// <summary>

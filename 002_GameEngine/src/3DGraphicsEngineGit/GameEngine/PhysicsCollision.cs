@@ -5,7 +5,6 @@ using Xen.Ex.Graphics2D;
 using Xen.Camera;
 using Xen.Input;
 using Microsoft.Xna.Framework.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Microsoft.Xna.Framework;
 
 namespace GameEngine

@@ -1,8 +1,6 @@
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.Sprite;
 using Microsoft.Xna.Framework;
-using ContentExtensions;
 
 namespace GameEngine.HUD
 {

@@ -25,6 +25,21 @@ namespace GameEngine
 							: this(mediaTheme, mediaTypeList, allowRepeatedImages, exceptionList, MediaContentDescription.InvalidMediaID,
 								   imageConstructorType.LoadRandomMedia, contentRegister, assynchronousLoad) {}
 
+		public MediaProvider2D(MediaTheme mediaTheme, List<MediaType> mediaTypeList, bool allowRepeatedImages, List<uint> exceptionList)
+							: this(mediaTheme, mediaTypeList, allowRepeatedImages, exceptionList, MediaContentDescription.InvalidMediaID,
+								   imageConstructorType.LoadRandomMedia, null, false) {}
+
+		public MediaProvider2D(uint mediaToLoad)
+							: this(mediaToLoad, null, false) {}
+
+		public MediaProvider2D(uint mediaToLoad, ContentRegister contentRegister, bool assynchronousLoad)
+							: this(MediaTheme.Random, new List<MediaType>(), true, null, mediaToLoad,
+								   imageConstructorType.LoadSpecificMedia, contentRegister, assynchronousLoad) {}
+
+		public MediaProvider2D(ContentRegister contentRegister, bool assynchronousLoad)
+							: this(MediaTheme.Random, new List<MediaType>(), true, null, MediaContentDescription.InvalidMediaID,
+								   imageConstructorType.DontLoadMedia, contentRegister, assynchronousLoad) {}
+
 		protected MediaProvider2D(MediaTheme mediaTheme, List<MediaType> mediaTypeList, bool allowRepeatedImages, List<uint> exceptionList, uint mediaToLoad,
 							      imageConstructorType constructorType,  ContentRegister contentRegister, bool assynchronousLoad) 
 		: base(mediaTheme, mediaTypeList, allowRepeatedImages, exceptionList, contentRegister, assynchronousLoad)
@@ -64,14 +79,14 @@ namespace GameEngine
 			// Type of texture we're interested in
 			switch (mediaContentDescription.Type)
 			{
-				case MediaType.Image:
+				case MediaType.Picture:
 					textureProvider = new StaticTextureProvider(mediaContentDescription, contentRegister, asynchronousLoad);
 					break;
 
-				case MediaType.Containter:
+				case MediaType.Cube:
 					throw new System.Exception("MediaProvider2D: Nein! No Cubes HERE!");
 
-				case MediaType.Animation:
+				case MediaType.Video:
 					textureProvider = new VideoTextureProvider(mediaContentDescription, contentRegister, asynchronousLoad);
 					break;
 			}

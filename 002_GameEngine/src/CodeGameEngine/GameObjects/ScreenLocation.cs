@@ -7,4 +7,8 @@ namespace GameEngine
                                 BottomLeft, BottomLefter, BottomCenter, BottomRighter, BottomRight
 
     }
+
+    public enum ScreenLocationVertical { Top, Near_Top, Center, Near_Bottom, Bottom }
+
+    public enum ScreenLocationHorizontal { Left, Near_Left, Center, Near_Right, Right }
 }

@@ -2,7 +2,6 @@ using System;
 using Xen;
 using Xen.Threading;
 using System.IO;
-using GameEngine.Utilities;
 
 namespace GameEngine
 {

@@ -4,17 +4,12 @@ using Xen.Graphics;
 using Xen.Camera;
 using Xen.Ex.Graphics2D;
 using Xen.Ex.Graphics.Content;
-using Xen.Ex.Shaders;
-using Xen.Graphics.State;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using GameEngine.Utilities;
 using GameEngine.Menus;
 using GameEngine.Graphics.Drawables;
 using Xen.Ex.Material;
-using Xen.Ex.Geometry;
-using Xen.Ex.Geometry2D;
 using Xen.Threading;
 
 namespace GameEngine

@@ -1,12 +1,10 @@
 using Xen.Ex.Graphics2D;
 using Xen;
 using Xen.Graphics;
-using Xen.Ex.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using GameEngine.GraphicsEngine;
 using GameEngine.GlobalComponents;
 
 namespace GameEngine.GameStates

@@ -1,4 +1,3 @@
-using GameEngine.Core;
 using Xen;
 
 namespace GameEngine

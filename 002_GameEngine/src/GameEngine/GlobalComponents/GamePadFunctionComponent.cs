@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Xen.Input.State;
 using Xen.Input;
 using GameEngine.LOGiC.Gallery;
-using GameEngine.Utility;
 
 namespace GameEngine.GlobalComponents
 {

@@ -72,15 +72,15 @@ namespace GameEngine.GlobalComponents
 
         private bool useIcon = false;
 
-        public GamePadItem(GamePadFunctions GamePadFunction, string ItemText, Vector2 ItemPosition, GamePadItemTextPosition TextPosition, Color TextColor, Vector2 TextScale, string IconName, Vector2 IconSize)
+        public GamePadItem(GamePadFunctions GamePadFunction, string ItemText, Vector2 ItemPosition, GamePadItemTextPosition TextPosition, Color TextColor, Vector2 TextScale, string buttonTextureName, Vector2 size)
         {
             this.gamePadFunction = GamePadFunction;
             this.itemPosition = ItemPosition;
             this.relativeTextPosition = TextPosition;
 
-            if(IconName.Length!= 0 && IconName!=null)
+            if(buttonTextureName.Length!= 0 && buttonTextureName!=null)
             {
-                this.iconName = IconName;
+                this.iconName = buttonTextureName;
                 this.useIcon = true;
             }
 
@@ -92,7 +92,7 @@ namespace GameEngine.GlobalComponents
             Core.LoaderManager.SynchronousLoadContent(this, Core.GameEngine.Content);
 
             this.TextScale = TextScale;
-            this.IconSize = IconSize;
+            this.IconSize = size;
 
         }
 

@@ -6,23 +6,12 @@ using Xen;
 using Xen.Ex.Graphics;
 using Xen.Camera;
 using Microsoft.Xna.Framework.Content;
-using GameEngine.Input;
-using GameEngine.Collision;
 using GameEngine.Graphics;
-using GameEngine.Graphics.Sprites;
 using GameEngine.HUD;
-using GameEngine.Logic;
 using GameEngine.Menus;
-using GameEngine.Common;
 using GameEngine.Graphics.Drawables;
-using GameEngine.Model;
-using GameEngine.Model.Geometry;
-using GameEngine.Model.Loader;
-using GameEngine.Network;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using XmlImporter.ProjectDataTypes.Collision;
-using XmlImporter.ProjectDataTypes.Menus;
 
 namespace GameEngine
 {       

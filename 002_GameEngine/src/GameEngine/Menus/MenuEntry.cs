@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Xen;
 using Xen.Ex.Graphics;
 using Xen.Ex.Graphics2D;
-using Xen.Graphics.ShaderSystem;
 using GameEngine.HUD;
 
 namespace GameEngine

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 
 using Microsoft.Xna.Framework;
 
-using EVMENIX.GameEngine.Xen.Ex.Graphics2D;
 
 using Xen;
 using Xen.Ex.Graphics;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using GameEngine.HUD;
 
 namespace GameEngine
@@ -234,7 +232,7 @@ namespace GameEngine
         {
             activePlayer = player_;
 
-            MenuState = GameEngine.MenuState.Entering;
+            MenuState = MenuState.Entering;
 
             stateTimer = 0.0f;
 
@@ -262,19 +260,19 @@ namespace GameEngine
 
         public virtual void Entered()
         {
-            MenuState = GameEngine.MenuState.Active;
+            MenuState = MenuState.Active;
         }
 
         public virtual void Leaving()
         {
-            MenuState = GameEngine.MenuState.Exiting;
+            MenuState = MenuState.Exiting;
 
             stateTimer = 0.0f;
         }
 
         public virtual void Left()
         {
-            MenuState = GameEngine.MenuState.Inactive;
+            MenuState = MenuState.Inactive;
         }
 
         #endregion

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Xen;
 using GameEngine;
 using Xen.Camera;
-using GameEngine.Core;
 
 namespace PuzzleSimple
 {
@@ -118,7 +117,7 @@ namespace PuzzleSimple
         }
         public CameraHelper()
         {
-            camera = GraphicsEngine.CameraGame;
+            camera = Core.GraphicsEngine.CameraGame;
             lookAtPosition = LookAtDefault;
             vectorUp = Vector3.Up;
             PositionDefault = Vector3.UnitZ * getZDistance();

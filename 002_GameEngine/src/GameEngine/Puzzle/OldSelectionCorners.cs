@@ -2,7 +2,6 @@ using System;
 using Xen;
 using Microsoft.Xna.Framework;
 using GameEngine;
-using GameEngine.Core;
 
 namespace PuzzleSimple
 {
@@ -20,8 +19,8 @@ namespace PuzzleSimple
 
         private Vector3 targetPosition;
 
-        public Vector4 defaultSolvedColor = GraphicsEngine.SolvedColor;
-        public Vector4 defaultUnsolvedColor = GraphicsEngine.UnsolvedColor;
+        public Vector4 defaultSolvedColor = Core.GraphicsEngine.SolvedColor;
+        public Vector4 defaultUnsolvedColor = Core.GraphicsEngine.UnsolvedColor;
 
         private Vector3 defaultSize;
         private Vector3 targetSize;
@@ -108,7 +107,7 @@ namespace PuzzleSimple
             float translationSpeed = colorFadeSpeed * state.DeltaTimeSeconds;
 
 
-            Vector4 progressColor = targetSolvedColor * (ScoreEngine.progressPercent * 0.95f + 0.05f) + targetUnsolvedColor * ((1 - ScoreEngine.progressPercent) * 0.95f + 0.05f);
+            Vector4 progressColor = targetSolvedColor * (Core.ScoreEngine.progressPercent * 0.95f + 0.05f) + targetUnsolvedColor * ((1 - Core.ScoreEngine.progressPercent) * 0.95f + 0.05f);
             Vector4.SmoothStep(ref currentColor, ref progressColor, translationSpeed, out currentColor);
 
             shinnyAlpha = MathHelper.SmoothStep(shinnyAlpha, shinnyAlphaTarget, translationSpeed);

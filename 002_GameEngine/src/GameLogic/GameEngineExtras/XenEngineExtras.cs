@@ -1,6 +1,5 @@
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Xen.Ex.Graphics;
 using GameEngine.Achievements;
 using Microsoft.Xna.Framework;

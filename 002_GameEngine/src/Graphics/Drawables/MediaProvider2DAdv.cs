@@ -83,6 +83,27 @@ namespace GameEngine
         }
 
         /// <summary>
+        ///     Constructor that loads one specific media
+        /// </summary>
+        public MediaProvider2DAdv(
+            Vector2 desiredTextureSize,
+            uint mediaToLoad,
+            ContentRegister contentRegister,
+            bool asynchronousLoad)
+            : this(
+                desiredTextureSize,
+                MediaTheme.Random,
+                new System.Collections.Generic.List<MediaType>(),
+                true,
+                null,
+                mediaToLoad,
+                constructorType.LoadSpecificMedia,
+                contentRegister,
+                asynchronousLoad)
+        {
+        }
+
+        /// <summary>
         ///     Constructor that takes a constructorType as input parameter
         /// </summary>
         /// <param name="desiredTextureSize">
@@ -175,12 +196,12 @@ namespace GameEngine
 
             switch (this.mediaContentDescription.Type)
             {
-                case MediaType.StaticTexture:
+                case MediaType.Picture:
                     this.textureProvider =
                         new StaticTextureProviderAdv(
                             ref this.drawTarget2D, this.desiredTextureSize, this.mediaContentDescription,this.contentRegister, this.asynchronousLoad);
                     break;
-                case MediaType.DynamicTexture:
+                case MediaType.Cube:
                     this.textureProvider =
                         new StaticTextureProviderAdv(
                             ref this.drawTarget2D, this.desiredTextureSize, this.mediaContentDescription, this.contentRegister, this.asynchronousLoad);

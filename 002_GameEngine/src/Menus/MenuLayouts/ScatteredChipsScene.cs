@@ -97,8 +97,8 @@ namespace GameEngine.Menus.MenuLayouts
                 this.mediaProviders.Add(
                     new MediaProviderCubeAdv(side,
                                     percentageOfScreenCovered*Core.GraphicsEngine.ScreenSize,
-                                    MediaTheme.MenuBackground,
-                                    new List<MediaType>(){MediaType.Image},
+                                    MediaTheme.Random,
+                                    new List<MediaType>(){MediaType.Picture},
                                     false,
                                     null,
                                     Core.GameEngine.Content,

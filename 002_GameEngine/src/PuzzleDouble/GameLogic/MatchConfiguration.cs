@@ -20,7 +20,7 @@ namespace GameEngine
         {
             puzzleType = PuzzleType.Simple;
             faceType = FaceType.Static;
-            puzzleTheme = MediaTheme.All;
+            puzzleTheme = MediaTheme.Random;
             dificulty = Dificulty.Normal;
             ForcedMediaID = 0;
             PlayFromGallery = false;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Xen.Input;
 
 namespace GameEngine

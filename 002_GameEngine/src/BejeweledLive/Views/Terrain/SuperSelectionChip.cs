@@ -1,5 +1,5 @@
 using System;
-using GameEngine.Core;
+using GameEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xen;

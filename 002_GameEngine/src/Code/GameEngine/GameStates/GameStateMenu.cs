@@ -2,7 +2,6 @@ using Xen;
 using Microsoft.Xna.Framework.Audio;
 using GameEngine.GlobalComponents;
 using GameEngine.Menus.MenuLayouts;
-using GameEngine.GameObjects;
 using GameEngine.Graphics.Drawables;
 using GameEngine.LOGiC;
 using GameEngine.Menus;

@@ -119,24 +119,24 @@ namespace GameEngine
             // THEME URBAIN - STATISTICS
             //----------------------------
 
-            totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Urbain);
-            mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Urbain);
+            totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Urban);
+            mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Urban);
             EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Urban progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
 
             //----------------------------
             // THEME SPORTS - STATISTICS
             //----------------------------
 
-            totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Sport);
-            mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Sport);
+            totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Flowers);
+            mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Flowers);
             EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Sports progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
 
             //----------------------------
             // THEME ANIMALS - STATISTICS
             //----------------------------
 
-            totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Animals);
-            mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Animals);
+            totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Abstract);
+            mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Abstract);
             EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Animals progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
 
             //---------------------------- 

@@ -6,13 +6,10 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 using GameEngine.GlobalComponents;
 using GameEngine.GameStates;
-using GameEngine.GameSettings;
 using Xen.Ex.Graphics2D;
-using GameEngine.GraphicsEngine;
 using Xen.Graphics;
 
 namespace GameEngine

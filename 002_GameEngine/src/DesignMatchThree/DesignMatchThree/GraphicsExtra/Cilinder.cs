@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Camera;
 using Xen.Graphics;
-using Xen.Ex.Geometry;
 using Xen.Ex.Graphics;
 using Xen.Ex.Graphics.Content;
 using Xen.Ex.Material;

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Ex;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Xen.Camera;
 using Xen.Ex.Graphics;
 using Xen.Ex.Graphics2D;

@@ -6,12 +6,12 @@ namespace GameEngine.LOGiC
     using Microsoft.Xna.Framework.Audio;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
-    using GameEngine.GlobalComponents;
+    using global::GameEngine.GlobalComponents;
     using Xen;
     using Xen.Camera;
     using Xen.Input.State;
     using Xen.Graphics;
-    using GameEngine.LOGiC.Gallery;
+    using global::GameEngine.LOGiC.Gallery;
 
     public class UbberMediaGallery : GameObjectDrawable
     {
@@ -51,7 +51,7 @@ namespace GameEngine.LOGiC
         private Vector2 cropOffset = Vector2.Zero;
         private Vector2 cropSize = Vector2.One;
         private List<GalleryChip> coveredChips;
-        private int theme = (int)MediaTheme.All;
+        private int theme = (int)MediaTheme.Random;
         private float timeSpent = 0f;
         private float camPos;
         private float lastCamPos;
@@ -104,8 +104,8 @@ namespace GameEngine.LOGiC
             this.mediaPairsInUse = new Dictionary<GalleryChip, MediaProvider2D>(numTotalMediaProviders);
             
             // Look at following line, you just gotta extend the list of content type based on your needs
-            List<MediaType> mediatype = new List<MediaType>(); mediatype.Add(MediaType.Movie); mediatype.Add(MediaType.Picture);
-            this.SetCriteriousNextVisibleMediaList(MediaTheme.All, mediatype);
+            List<MediaType> mediatype = new List<MediaType>(); mediatype.Add(MediaType.Video); mediatype.Add(MediaType.Picture);
+            this.SetCriteriousNextVisibleMediaList(MediaTheme.Random, mediatype);
             this.FadeChipsBasedOnNextVisibleMediaList();
             this.TryToSwitchToNextVisibleMediaList();
             this.UpdateMediaProviders();
@@ -128,7 +128,7 @@ namespace GameEngine.LOGiC
             MediaProvider2D tmp;
             foreach (uint id in this.accessibleMediaList)
             {
-                if (MediaProvider.GetMediaContentDescription(id).Type == MediaType.Movie)
+                if (MediaProvider.GetMediaContentDescription(id).Type == MediaType.Video)
                 {
                     tmp = new MediaProvider2D(id, Core.GameEngine.Content, false);
                     this.mediaProviderList.Add(tmp);
@@ -184,7 +184,7 @@ namespace GameEngine.LOGiC
 
             if (this.galleryState == UbberGalleryState.PreparingToEnter)
             {
-                this.ShoutThemeAnnounce(MediaTheme.All);
+                this.ShoutThemeAnnounce(MediaTheme.Random);
                 this.galleryState = UbberGalleryState.Gallering;
             }
 
@@ -288,7 +288,7 @@ namespace GameEngine.LOGiC
             {
                 currentDes = MediaProvider.GetMediaContentDescription(id);
 
-                if ((currentDes.Themes.Contains(theme) || theme == MediaTheme.All) && type.Contains(currentDes.Type))
+                if ((currentDes.Themes.Contains(theme) || theme == MediaTheme.Random) && type.Contains(currentDes.Type))
                 {
                     this.nextVisibleMediaList.Add(id);
                 }
@@ -465,7 +465,7 @@ namespace GameEngine.LOGiC
                     // Otherwise take a loaded provider which is not a movie
                     foreach(KeyValuePair<int, MediaProvider2D> kvp in unlinked)
                     {
-                        if (kvp.Value.GetOwnMediaContentDescription().Type != MediaType.Movie && kvp.Value.isLoadingComplete())
+                        if (kvp.Value.GetOwnMediaContentDescription().Type != MediaType.Video && kvp.Value.isLoadingComplete())
                         {
                             kvp.Value.ChangeMedia(currentChip.MediaID);
                             tmp = kvp.Value;
@@ -505,7 +505,7 @@ namespace GameEngine.LOGiC
 
         private void ShoutThemeAnnounce(MediaTheme theme)
         {
-            if (theme == MediaTheme.All)
+            if (theme == MediaTheme.Random)
                 this.themeAnnounce = new HudAnnounce(new HudAnnounceConfig() { AnnounceText = MenuStringManager.StringProcess("All themes"), AnnounceType = AnnounceType.Misc });
             else
                 this.themeAnnounce = new HudAnnounce(new HudAnnounceConfig() { AnnounceText = MenuStringManager.StringProcess("Theme: " + theme.ToString()), AnnounceType = AnnounceType.Misc });
@@ -698,7 +698,7 @@ namespace GameEngine.LOGiC
                 currentTheme = (MediaTheme)(this.theme % numberOfThemes); // Got an awesome looping theme list from this one this line :D
 
                 // Look at following line, you just gotta extend the list of content type based on your needs
-                List<MediaType> mediatype = new List<MediaType>(); mediatype.Add(MediaType.Picture); mediatype.Add(MediaType.Movie);
+                List<MediaType> mediatype = new List<MediaType>(); mediatype.Add(MediaType.Picture); mediatype.Add(MediaType.Video);
                 this.SetCriteriousNextVisibleMediaList(currentTheme, mediatype);
             } while (this.nextVisibleMediaList.Count <= 0 || currentTheme == default(MediaTheme)); // with this loop we can ensure we won't have a theme with no picture within!
 

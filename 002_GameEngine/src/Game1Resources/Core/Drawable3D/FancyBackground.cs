@@ -2,7 +2,6 @@ using System;
 using Xen.Ex.Graphics2D;
 using Xen;
 using Xen.Graphics;
-using Xen.Ex.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -15,7 +14,7 @@ namespace GameEngine
     {
         private ShaderElement shaderElement;
 
-        private GameEngine.Shaders.BackLayers shader;
+        private Shaders.BackLayers shader;
 
         private float timeSinceLastChangeInOffset = 0;
 
@@ -51,7 +50,7 @@ namespace GameEngine
 
         public FancyBackground(ContentRegister ContentReg)
         {
-            shader = new GameEngine.Shaders.BackLayers();
+            shader = new Shaders.BackLayers();
             shaderElement = new ShaderElement(shader, Core.GraphicsEngine.ScreenSize);
             shaderElement.AlphaBlendState = AlphaBlendState.Alpha;
             shaderElement.HorizontalAlignment = HorizontalAlignment.Middle;

@@ -4,16 +4,11 @@ using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Ex.Graphics2D;
 using Xen.Graphics;
-using Xen.Graphics2D;
-using GameEngine.Misc;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.Media;
 using GameEngine.GlobalComponents;
-using GameEngine.GraphicsEngine;
-using GameEngine.Misc.MyDrawables;
 using Microsoft.Xna.Framework.Input;
-using Xen.Graphics3D.MD3;
 using GameEngine;
 using GameEngine.GameStates;
 
@@ -76,7 +71,7 @@ namespace GameEngine
 
         public override void LoadContent(ContentState state)
         {
-            if (mediaCD.Type == MediaType.TEXTURE2D)
+            if (mediaCD.Type == MediaType.Cube)
             {
                 texturedElement.Texture = state.Load<Texture2D>("Images\\" + mediaCD.GetMediaId() + @"-2d");
             }

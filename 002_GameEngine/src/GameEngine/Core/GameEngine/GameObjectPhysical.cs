@@ -2,7 +2,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Matrix = Microsoft.Xna.Framework.Matrix;
 using Quaternion = Microsoft.Xna.Framework.Quaternion;
 using Vector3 = Microsoft.Xna.Framework.Vector3;

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xen;
-using Xen.Input.Gamepad.Extention;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using GameEngine.GlobalComponents;
-using GameEngine.GlobalComponents.ShakeConfigs;
-using GameEngine.GlobalComponents.Configs;
-using GameEngine.LOGiC.CustomContent;
 using GameEngine.HUD;
 using GameEngine.HUD.Effects;
-using GameEngine.Localization;
 using GameEngine.LOGiC.Gallery;
 
 
@@ -206,9 +201,9 @@ namespace GameEngine.LOGiC
         {
             if (nextTheme == MediaTheme.Videos)
             {
-                return MediaProvider.SizeOfMediaLibraryByType(MediaType.Movie);
+                return MediaProvider.SizeOfMediaLibraryByType(MediaType.Video);
             }
-            else if (nextTheme == MediaTheme.All)
+            else if (nextTheme == MediaTheme.Random)
             {
                 return MediaProvider.SizeOfMediaLibrary;
             }
@@ -249,7 +244,7 @@ namespace GameEngine.LOGiC
             {
                 MediaProvider2D medProv = new MediaProvider2D(medID);
                 _mediaProviderDic.Add(medID, medProv);
-                if (medProv.GetOwnMediaContentDescription().Type == MediaType.Movie)
+                if (medProv.GetOwnMediaContentDescription().Type == MediaType.Video)
                 {
                     _movieMediaProviderList.Add(medProv);
                     Core.GlobalManager.RequestPreDrawOnce(medProv);
@@ -260,9 +255,9 @@ namespace GameEngine.LOGiC
 
             if (!GalleryStaticInfo.isGalleryEmpty)
             {
-                _selectedMediaTheme = MediaTheme.All;
+                _selectedMediaTheme = MediaTheme.Random;
             
-                SetMediaTheme(_selectedMediaTheme, new List<MediaType>() { MediaType.Movie , MediaType.Picture});
+                SetMediaTheme(_selectedMediaTheme, new List<MediaType>() { MediaType.Video , MediaType.Picture});
                 SetMediaThemeProgress();
 
                 ProcessNewMediaList();
@@ -351,7 +346,7 @@ namespace GameEngine.LOGiC
             {
                 if (!GalleryStaticInfo.isGalleryEmpty)
                 {
-                    ShoutThemeAnnounce(MediaTheme.All);
+                    ShoutThemeAnnounce(MediaTheme.Random);
                 }
                 _galleryState = GalleryState.Gallering;
             }
@@ -591,7 +586,7 @@ namespace GameEngine.LOGiC
         private void SetMediaThemeProgress()
         {
             string Text = _themeProgressStringPart1 + _selectedMediaTheme.ToString() + _themeProgressStringPart2 + _mediaList.Count + "/" + GetTotalMediaCount(_selectedMediaTheme);
-            if (_selectedMediaTheme == MediaTheme.All)
+            if (_selectedMediaTheme == MediaTheme.Random)
             {
                 Text = _themeAllProgressString;
             }
@@ -616,7 +611,7 @@ namespace GameEngine.LOGiC
             foreach (uint medID in _unlockedMediaList)
             {
                 MediaContentDescription mcd = MediaProvider.GetMediaContentDescription(medID);
-                if ((mcd.Themes.Contains(nextTheme) || nextTheme == MediaTheme.All) && type.Contains(mcd.Type))
+                if ((mcd.Themes.Contains(nextTheme) || nextTheme == MediaTheme.Random) && type.Contains(mcd.Type))
                 {
                     _mediaList.Add(medID);
                 }
@@ -1339,16 +1334,16 @@ namespace GameEngine.LOGiC
             {
                 themeIdx += themeJump;
                 if (themeIdx < 0)
-                    themeIdx = (int)MediaTheme.Broken * 2;
-                _selectedMediaTheme = (MediaTheme)(themeIdx % (int)MediaTheme.Broken);
+                    themeIdx = (int)MediaTheme.NumOfThemes * 2;
+                _selectedMediaTheme = (MediaTheme)(themeIdx % (int)MediaTheme.NumOfThemes);
 
                 if (_selectedMediaTheme == MediaTheme.Videos)
                 {
-                    SetMediaTheme(MediaTheme.All, new List<MediaType>() { MediaType.Movie });
+                    SetMediaTheme(MediaTheme.Random, new List<MediaType>() { MediaType.Video });
                 }
                 else
                 {
-                    SetMediaTheme(_selectedMediaTheme, new List<MediaType>() { MediaType.Picture, MediaType.Movie });
+                    SetMediaTheme(_selectedMediaTheme, new List<MediaType>() { MediaType.Picture, MediaType.Video });
                 }
             }
             while (_mediaList.Count <= 0);

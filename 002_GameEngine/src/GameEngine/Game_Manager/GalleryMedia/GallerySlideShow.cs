@@ -1,8 +1,6 @@
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.State;
 using Xen.Ex.Graphics2D;
-using Xen.Ex.Graphics2D.FX;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using GameEngine.Shaders;

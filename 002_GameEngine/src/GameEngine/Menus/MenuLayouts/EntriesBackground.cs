@@ -1,7 +1,6 @@
 using Xen;
 using Xen.Camera;
 using Xen.Graphics;
-using Xen.Graphics.State;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

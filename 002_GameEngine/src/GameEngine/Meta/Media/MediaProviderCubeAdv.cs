@@ -149,7 +149,7 @@ namespace GameEngine
                 mediaCD = mediaContentDescriptionList[i];
                 switch (mediaCD.Type)
                 {
-                    case MediaType.Image:
+                    case MediaType.Picture:
                         textureProvider1 = new StaticTextureProviderAdv(ref drawTargetCube, cubeInUseFaceList[i],
                         desiredTextureSize, mediaCD, contentRegister, asynchronousLoad);
                         break;
@@ -157,7 +157,7 @@ namespace GameEngine
                         textureProvider1 = new VideoTextureProviderAdv(ref drawTargetCube, cubeInUseFaceList[i],
                         desiredTextureSize, mediaCD, contentRegister, asynchronousLoad);
                         break;
-                    case MediaType.Static2D:
+                    case MediaType.Cube:
                         textureProvider1 = new StaticTextureProviderAdv(ref drawTargetCube, cubeInUseFaceList[i],
                         desiredTextureSize, mediaCD, contentRegister, asynchronousLoad);
                         break;

@@ -1,7 +1,6 @@
 using System;
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,6 +1,5 @@
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using GameEngine.GlobalComponents;
 
 namespace GameEngine

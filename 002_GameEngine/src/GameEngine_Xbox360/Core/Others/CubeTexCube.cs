@@ -4,7 +4,6 @@ using Xen.Graphics;
 using Xen.Camera;
 using Microsoft.Xna.Framework.Graphics;
 using GameEngine.Shaders;
-using Xen.Graphics.ShaderSystem;
 using GameEngine.GlobalComponents;
 
 namespace GameEngine

@@ -11,7 +11,7 @@ namespace GameEngine.GameStates
             Core.UpdateGame = false;
             Core.DrawMenu = true;
             Core.DrawGame = false;
-            Core.GraphicsEngine.ColorTheme.SetTheme(MediaTheme.Gallery);
+            Core.GraphicsEngine.ColorTheme.SetTheme(MediaTheme.Random);
             Core.MenuManager.MenuLayout.Enable();
         }
 

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using Xen;
 using Xen.Ex.Graphics2D;
+using Xen.Graphics;
 
 namespace GameEngine.GlobalComponents
 {

@@ -1,7 +1,5 @@
 using Xen.Ex.Graphics.Content;
 using Xen.Graphics;
-using Xen.Graphics.State;
-using Xen.Graphics.ShaderSystem;
 using Microsoft.Xna.Framework.Graphics;
 using Xen.Ex.Graphics;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,5 @@
 using Xen.Graphics;
 using Microsoft.Xna.Framework;
-using Xen.Graphics.ShaderSystem;
 using GameEngine.Achievements;
 
 namespace GameEngine

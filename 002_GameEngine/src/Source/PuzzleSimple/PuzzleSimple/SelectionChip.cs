@@ -3,7 +3,6 @@ using System;
 using Xen;
 using Xen.Camera;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Xen.Ex.Graphics;
 
 using Microsoft.Xna.Framework;

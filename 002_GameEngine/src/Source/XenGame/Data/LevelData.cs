@@ -7,11 +7,9 @@ using Xen;
 using Xen.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Storage;
 using System.Xml.Serialization;
 using System.Xml;
 using System.Reflection;
-using Xen.Graphics.ShaderSystem;
 
 namespace GameEngine
 {

@@ -11,11 +11,11 @@ namespace GameEngine
 {
     public class CornerSh : IModelShaderProvider
     {
-        CubeCorners shader;
+        Shaders.CubeCorners shader;
 
         public CornerSh()
         {
-            shader = new CubeCorners();
+            shader = new Shaders.CubeCorners();
         }
 
         public void SetColor(Vector4 color)

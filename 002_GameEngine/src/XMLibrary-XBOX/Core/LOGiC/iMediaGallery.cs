@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Xen;
 using Xen.Ex.Graphics;
-using Xen.Graphics.State;
 using Microsoft.Xna.Framework;
-using Xen.Ex.Animation;
 using Microsoft.Xna.Framework.Content;
 using GameEngine.GlobalComponents;
 using Xen.Ex.Graphics2D;
 using Xen.Camera;
-using Xen.Ex.Math;
 using Microsoft.Xna.Framework.Graphics;
 using Xen.Input.State;
 
@@ -22,7 +19,7 @@ namespace GameEngine.LOGiC
         #region Internal classes and States
         private enum iGalleryState { PreparingToEnter, Gallering, PreparingToExit, Exiting};
         private iGalleryState galleryState;
-        private MediaTheme selectedMediaTheme = MediaTheme.Masterpieces;
+        private MediaTheme selectedMediaTheme = MediaTheme.Random;
 
         #region Timers
         private float galleryEmptyAnnounceTimer = 0; // Contador interno de animacao da msg para galeria vazia
@@ -134,7 +131,7 @@ namespace GameEngine.LOGiC
         #endregion
 
         #region Themes
-        int theme = (int)MediaTheme.All;
+        int theme = (int)MediaTheme.Random;
 
         #endregion
 
@@ -200,9 +197,9 @@ namespace GameEngine.LOGiC
 
             if (!GalleryStaticInfo.isGalleryEmpty) // Essa variavel eh verificada atraves do bool GalleryStaticInfo.isGalleryEmpty
             {
-                MediaTheme mTheme = MediaTheme.All;
+                MediaTheme mTheme = MediaTheme.Random;
                 List<MediaType> types = new List<MediaType>();
-                types.Add(MediaType.Movie);
+                types.Add(MediaType.Video);
                 types.Add(MediaType.Picture);
                 SetCriteriousNextVisibleMediaList(mTheme, types);
                 ProcessNextVisibleMediaList();
@@ -230,7 +227,7 @@ namespace GameEngine.LOGiC
             {
                 MediaContentDescription mcd = MediaProvider.GetMediaContentDescription(mediaID);
                 // If it is a movie, create its dedicated provider
-                if (mcd.Type == MediaType.Movie)
+                if (mcd.Type == MediaType.Video)
                 {
                     MediaProvider2D movProv = new MediaProvider2D(mediaID, Core.GameEngine.Content, false);
                     mediaProviderList.Add(movProv);
@@ -295,7 +292,7 @@ namespace GameEngine.LOGiC
             {
                 if (!GalleryStaticInfo.isGalleryEmpty)
                 {
-                    ShoutThemeAnnounce(MediaTheme.All);
+                    ShoutThemeAnnounce(MediaTheme.Random);
                 }
                 galleryState = iGalleryState.Gallering;
             }
@@ -421,7 +418,7 @@ namespace GameEngine.LOGiC
             foreach (uint id in accessibleMediaList)
             {
                 MediaContentDescription media = MediaProvider.GetMediaContentDescription(id);
-                if ((media.Themes.Contains(theme) || theme == MediaTheme.All) && (type.Contains(media.Type)))
+                if ((media.Themes.Contains(theme) || theme == MediaTheme.Random) && (type.Contains(media.Type)))
                     nextVisibleMediaList.Add(id);
             }
         }
@@ -582,7 +579,7 @@ namespace GameEngine.LOGiC
                 {
                     for (int i = 0; i < nonUsedMediaProvider.Count; i++)
                     {
-                        if (nonUsedMediaProvider[i].GetOwnMediaContentDescription().Type != MediaType.Movie && nonUsedMediaProvider[i].isLoadingComplete())
+                        if (nonUsedMediaProvider[i].GetOwnMediaContentDescription().Type != MediaType.Video && nonUsedMediaProvider[i].isLoadingComplete())
                         {
                             nonUsedMediaProvider[i].ChangeMedia(gChip.MediaID);
                             this.mediaPairsInUse.Add(gChip, nonUsedMediaProvider[i]);
@@ -596,7 +593,7 @@ namespace GameEngine.LOGiC
 
                     foreach (KeyValuePair<uint, MediaProvider2D> uplet in mediaProviderListNoReps)
                     {
-                        if (uplet.Value.GetOwnMediaContentDescription().Type != MediaType.Movie && uplet.Value.isLoadingComplete())
+                        if (uplet.Value.GetOwnMediaContentDescription().Type != MediaType.Video && uplet.Value.isLoadingComplete())
                         {
                             uplet.Value.ChangeMedia(gChip.MediaID);
                             this.mediaPairsInUse.Add(gChip, uplet.Value);
@@ -682,7 +679,7 @@ namespace GameEngine.LOGiC
 
         private void ShoutThemeAnnounce(MediaTheme theme)
         {
-            if (theme == MediaTheme.All)
+            if (theme == MediaTheme.Random)
             {
                 themeAnnounce = new HudAnnounce(new HudAnnounceConfig
                 {
@@ -1323,9 +1320,9 @@ namespace GameEngine.LOGiC
                     MediaTheme mTheme = selectedMediaTheme;
                     List<MediaType> mType = new List<MediaType>();
                     mType.Add(MediaType.Picture);
-                    mType.Add(MediaType.Movie);
+                    mType.Add(MediaType.Video);
                     SetCriteriousNextVisibleMediaList(mTheme, mType);
-                    bShouldTryNextTheme = nextVisibleMediaList.Count <= 0 || selectedMediaTheme == MediaTheme.Locked;
+                    bShouldTryNextTheme = nextVisibleMediaList.Count <= 0 || selectedMediaTheme == MediaTheme.Unsolved;
                 }
                 // Repeat while theme has no puzzles
                 while (bShouldTryNextTheme);

@@ -8,7 +8,6 @@ using Xen.Graphics;
 using GameEngine.Graphics;
 using Microsoft.Xna.Framework;
 using Build = Microsoft.Xna.Framework.Graphics;
-using Resources = GameEngine.Resources;
 
 namespace GameEngine
 {

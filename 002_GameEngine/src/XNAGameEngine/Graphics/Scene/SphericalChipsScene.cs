@@ -8,8 +8,6 @@ using Xen;
 using Xen.Ex.Graphics;
 using Xen.Ex.Graphics.Display;
 using Xen.Ex.Graphics2D;
-using Xen.Graphics.Shader;
-using Xen.Graphics.ShaderSystem;
 using Xen.Graphics;
 using GameEngine;
 
@@ -47,7 +45,7 @@ namespace GameEngine.Menus.MenuLayouts
             {
                 mediaProviders.Add(
                     new MediaProviderCubeAdv( faces, percentageOfScreenCovered * Core.GraphicsEngine.ScreenSize, 
-                                              MediaTheme.MenuEntry, new List<MediaType>() { MediaType.MediaItem },
+                                              MediaTheme.Random, new List<MediaType>() { MediaType.Picture },
                                               false, null, Core.GameEngine.Content, false )
                 );
             }

@@ -1,6 +1,5 @@
 using Xen;
 using Xen.Ex.Graphics;
-using Xen.Ex.Geometry;
 using Xen.Graphics;
 using Xen.Ex;//for EffectFloatCycle
 using Microsoft.Xna.Framework;

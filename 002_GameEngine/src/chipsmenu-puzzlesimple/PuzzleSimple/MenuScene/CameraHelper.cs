@@ -243,7 +243,7 @@ namespace GameEngine.Menus.MenuLayouts
                 angle = MathHelper.ToRadians(26);
             else if (layoutIndex == MenuLayoutIndex.BuyGame && Core.GraphicsEngine.IsLowResolution)
                 angle = MathHelper.ToRadians(13);
-            else if (layoutIndex == MenuLayoutIndex.Home && Core.GraphicsEngine.IsLowResolution)
+            else if (layoutIndex == MenuLayoutIndex.Random && Core.GraphicsEngine.IsLowResolution)
                 angle = MathHelper.ToRadians(13);
             else if (isFaceCentered)
                 angle = Core.GraphicsEngine.IsLowResolution ? MathHelper.ToRadians(15) : MathHelper.ToRadians(15) ;

@@ -2,7 +2,6 @@ using Xen;
 using Microsoft.Xna.Framework;
 using GameEngine.GlobalComponents;
 using System.Collections.Generic;
-using GameEngine.Serializable;
 
 namespace GameEngine
 {

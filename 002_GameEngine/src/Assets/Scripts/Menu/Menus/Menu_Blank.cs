@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.ShaderSystem;
 using Xen.Input;
 namespace GameEngine
 {

@@ -44,7 +44,7 @@ namespace GameEngine.Menus.MenuLayouts
             mediaProviders = new List<MediaProvider2D>();
             for (int i = 0; i < numTextureProviders; i++)
             {
-                mediaProviders.Add(new MediaProvider2D(MediaTheme.All, new List<MediaType> { MediaType.Image }, false, null, Core.GameEngine.Content, false));
+                mediaProviders.Add(new MediaProvider2D(MediaTheme.Random, new List<MediaType> { MediaType.Picture }, false, null, Core.GameEngine.Content, false));
             }
                         
             instancingDrawerList = new List<CubeDTInstancingDrawer>(numTextureProviders);

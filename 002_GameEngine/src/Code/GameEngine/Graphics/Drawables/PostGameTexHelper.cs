@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Xen.Camera;
 using Microsoft.Xna.Framework.Graphics;
-using Xen.Ex.Shaders;
 using Xen.Ex.Graphics2D;
 using Xen.Ex.Graphics;
 

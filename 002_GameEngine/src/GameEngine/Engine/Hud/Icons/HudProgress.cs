@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Ex.Graphics2D;
-using Xen.Ex.Graphics2D.Local;
-using Xen.Ex.Input;
 using Xen.Graphics;
 using GameEngine.Shaders;
 

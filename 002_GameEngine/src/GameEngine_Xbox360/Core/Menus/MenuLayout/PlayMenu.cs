@@ -76,7 +76,7 @@ namespace GameEngine
             switch ((PuzzleType)((EntryPuzzleType) EntryList[1]).ValueIndex)
             {
                 case PuzzleType.Simple:
-                    if(MediaProvider.SizeOfMediaIDListByType(IDList, MediaType.Video) + MediaProvider.SizeOfMediaIDListByType(IDList, MediaType.Static) < MediaProvider.SizeOfMediaLibraryByType(MediaType.Video) + MediaProvider.SizeOfMediaLibraryByType(MediaType.Static))
+                    if(MediaProvider.SizeOfMediaIDListByType(IDList, MediaType.Video) + MediaProvider.SizeOfMediaIDListByType(IDList, MediaType.Picture) < MediaProvider.SizeOfMediaLibraryByType(MediaType.Video) + MediaProvider.SizeOfMediaLibraryByType(MediaType.Picture))
                     {
                         allowUnsolved = true;
                     }
@@ -90,7 +90,7 @@ namespace GameEngine
                     break;
 
                 case PuzzleType.Cubiks:
-                    if (MediaProvider.SizeOfMediaIDListByType(IDList, MediaType.Scene) < MediaProvider.SizeOfMediaLibraryByType(MediaType.Scene))
+                    if (MediaProvider.SizeOfMediaIDListByType(IDList, MediaType.Cube) < MediaProvider.SizeOfMediaLibraryByType(MediaType.Cube))
                     {
                         allowUnsolved = true;
                     }

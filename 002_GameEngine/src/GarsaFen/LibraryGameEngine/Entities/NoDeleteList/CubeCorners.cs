@@ -3,8 +3,6 @@ using Xen;
 using Xen.Camera;
 using Xen.Ex.Graphics;
 using Xen.Graphics;
-using Xen.Graphics.State;
-using Xen.Graphics.Stock.Shader;
 using Xen.Input;
 
 namespace GameEngine

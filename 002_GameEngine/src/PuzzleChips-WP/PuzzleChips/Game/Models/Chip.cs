@@ -68,7 +68,7 @@ namespace PuzzleSimple
             if (grid.GridState == GridState.Play || grid.GridState == GridState.Scramble || grid.GridState == GridState.ViewSolution)
             {
             }
-            else if (grid.GridState == GridState.None || grid.GridState == GridState.Complete ||
+            else if (grid.GridState == GridState.Start || grid.GridState == GridState.Complete ||
                 grid.GridState == GridState.Finish || grid.GridState == GridState.Peek)
             {
                 borderColor = Color.Transparent;

@@ -361,14 +361,14 @@ namespace GameEngine
 
         public void BeginDelayedPlayerSave(string filename, object objectToSave, SaveCallback saveCallback, object tag, PlayerIndex playerIndex)
         {
-            SaveOperation operation = new SaveOperation(filename, objectToSave, saveCallback, tag, playerIndex);
+            SaveOperation operation = new SaveOperation(filename, objectToSave, saveCallback, tag, (SaveDeviceType)playerIndex);
             operation.ShouldWait = true;
             _fileOperations.Add(operation);
         }
 
         public void BeginPlayerSave(string filename, object objectToSave, SaveCallback saveCallback, object tag, PlayerIndex playerIndex)
         {
-            SaveOperation operation = new SaveOperation(filename, objectToSave, saveCallback, tag, playerIndex);          
+            SaveOperation operation = new SaveOperation(filename, objectToSave, saveCallback, tag, (SaveDeviceType)playerIndex);          
             _fileOperations.Add(operation);
         }
 
@@ -380,7 +380,7 @@ namespace GameEngine
 
         public void BeginPlayerLoad(string filename, Type objectToLoadType, LoadCallback loadCallback, object tag, PlayerIndex playerIndex)
         {
-            LoadOperation operation = new LoadOperation(filename, objectToLoadType, loadCallback, tag, playerIndex);
+            LoadOperation operation = new LoadOperation(filename, objectToLoadType, loadCallback, tag, (SaveDeviceType)playerIndex);
             _fileOperations.Add(operation);
         }
 

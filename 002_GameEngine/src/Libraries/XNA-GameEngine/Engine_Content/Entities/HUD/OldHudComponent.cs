@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework;
 using Xen.Ex.Graphics2D;
 using Xen.Camera;
-using Xen.Graphics.State;
 using GameEngine.HUD;
 
 namespace GameEngine

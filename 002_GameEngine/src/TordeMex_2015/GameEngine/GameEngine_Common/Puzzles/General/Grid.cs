@@ -167,20 +167,20 @@ namespace PuzzleSimple
 
         public static bool allowFlipChips = false;
 
-        private GlobalComponents.HudAnnounce _hudAnnounce;
+        private GameEngine.GlobalComponents.HudAnnounce _hudAnnounce;
         private Vector3 bigChipSize;
 
         private TutorialState _tutorialState = TutorialState.Start;
-        private GlobalComponents.HudAnnounce _tutorialHudAnnounce;
-        private GlobalComponents.HudAnnounce _continueAnnounce;
-        private GlobalComponents.HudAnnounce _scrambleAnnounce;
+        private GameEngine.GlobalComponents.HudAnnounce _tutorialHudAnnounce;
+        private GameEngine.GlobalComponents.HudAnnounce _continueAnnounce;
+        private GameEngine.GlobalComponents.HudAnnounce _scrambleAnnounce;
 
         private SoundEffectInstance _puzzleCompleteSound = null;
         private bool _puzzleCompleteSoundPlayed = false;
         private bool _hasSeenAuthorA = false;
         private bool _hasSeenAuthorB = false;
-        private GlobalComponents.HudAnnounce _announceAuthor = null;
-        private GlobalComponents.HudAnnounce _tutorialCanceledHudAnnounce = null;
+        private GameEngine.GlobalComponents.HudAnnounce _announceAuthor = null;
+        private GameEngine.GlobalComponents.HudAnnounce _tutorialCanceledHudAnnounce = null;
         private Color _mediaAColor;
         private Color _mediaBColor;
         private Point selectionSize = new Point(1, 1);
@@ -285,7 +285,7 @@ namespace PuzzleSimple
                     {
                         mediaProviderA = new MediaProvider2D(Core.MatchManager.Configuration.puzzleTheme, new List<MediaType>()
                                 {
-                                    MediaType.Image, MediaType.Video
+                                    MediaType.Picture, MediaType.Video
                                 }, false, Core.MenuManager.ActivePlayer.ScoreInformation.SolvedMediaIDList);
                     }
 
@@ -305,14 +305,14 @@ namespace PuzzleSimple
                         mediaProviderA = new MediaProvider2D(Core.MatchManager.Configuration.puzzleTheme,
                             new List<MediaType>()
                             {
-                                MediaType.Image
+                                MediaType.Picture
                             },
                             false, Core.MenuManager.ActivePlayer.ScoreInformation.SolvedMediaIDList);
 
                         mediaProviderB = new MediaProvider2D(Core.MatchManager.Configuration.puzzleTheme,
                             new List<MediaType>()
                             {
-                                MediaType.Image
+                                MediaType.Picture
                             },
                             false, Core.MenuManager.ActivePlayer.ScoreInformation.SolvedMediaIDList);
                     }
@@ -381,7 +381,7 @@ namespace PuzzleSimple
                 else if (Core.MenuManager.CurrentScreen.activePlayer.IsSignedIn == false)
                 {
                     Core.MatchManager.PauseMatch();
-                    Core.MenuManager.TransitionToMenu(AllMenus.MainMenu);
+                    Core.MenuManager.TransitionToMenu(AllMenus.MainMenu, null);
                 }
             }
 
@@ -1569,7 +1569,7 @@ namespace PuzzleSimple
 
         private void AnnounceComplete()
         {
-            _hudAnnounce = new GlobalComponents.HudAnnounce(new GlobalComponents.HudAnnounceConfig()
+            _hudAnnounce = new GameEngine.GlobalComponents.HudAnnounce(new GameEngine.GlobalComponents.HudAnnounceConfig()
             {
                 AnnounceText = "Puzzle Completed",
                 AnnounceType = AnnounceType.MiscBottomLeft
