@@ -41,6 +41,14 @@ namespace Microsoft.Xna.Framework.GamerServices
 
 	public static class GamerServicesDispatcher
 	{
+		/// <summary>Starts gamer services for a game: no profile is signed in and nobody listens yet.</summary>
+		public static void Initialize(IServiceProvider services)
+		{
+			Guide.TakeSignInRequest();
+			Gamer.SignedIn.Clear();
+			SignedInGamer.RemoveListeners();
+		}
+
 		/// <summary>Signs in the local profile when one was asked for.</summary>
 		public static void Update()
 		{
@@ -126,6 +134,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
 		public static new event EventHandler<SignedInEventArgs> SignedIn;
 		public static event EventHandler<SignedOutEventArgs> SignedOut;
+
+		internal static void RemoveListeners()
+		{
+			SignedIn = null;
+			SignedOut = null;
+		}
 
 		internal static void SignIn(SignedInGamer gamer)
 		{

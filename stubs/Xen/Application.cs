@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Xen.Input;
 using Xen.Input.State;
@@ -159,6 +160,8 @@ namespace Xen
 			protected override void Initialize()
 			{
 				base.Initialize();
+				if (_application.ApplicationRequiresGamerServices)
+					GamerServicesDispatcher.Initialize(Services);
 				_application.ContentManager = new ContentManager(Services, "Content");
 				_application.Content = new ContentRegister(_application);
 				_application._updateState = new UpdateState(_application);

@@ -823,7 +823,7 @@ namespace GameEngine
             if (source == null)
                 return;
 
-            using (MediaLibrary mediaLibrary = new MediaLibrary(source))
+            using (MediaLibrary mediaLibrary = new MediaLibrary())
             {
                 MediaPlaylists.Capacity = mediaLibrary.Playlists.Count;
                 foreach (Playlist p in mediaLibrary.Playlists)

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using EasyStorage;
+using Microsoft.Xna.Framework.Input;
+using Xen.Input.State;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GameEngine.Tests
+{
+	/// <summary>
+	/// Starts the game in this process as Program.Main does, and plays a script on player one's
+	/// keyboard, one step a frame, then shuts the game down. Saves go to a folder of the run's own.
+	/// </summary>
+	public sealed class GameRun
+	{
+		readonly List<KeyValuePair<string, Func<bool>>> _steps = new List<KeyValuePair<string, Func<bool>>>();
+		readonly HashSet<Keys> _held = new HashSet<Keys>();
+		readonly Stopwatch _clock = new Stopwatch();
+		int _step;
+		double _stepStarted;
+		string _failure;
+
+		public GameRun(string saveFolder = null)
+		{
+			SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "puzzled-test-" + Guid.NewGuid().ToString("N"));
+		}
+
+		public string SaveFolder { get; private set; }
+
+		/// <summary>Seconds a step may wait before the run fails.</summary>
+		public double StepTimeout = 60;
+
+		public GameRun Do(string what, Func<bool> step)
+		{
+			_steps.Add(new KeyValuePair<string, Func<bool>>(what, step));
+			return this;
+		}
+
+		public GameRun Do(Action action)
+		{
+			return Do(action.Method.Name, () => { action(); return true; });
+		}
+
+		public GameRun WaitUntil(string what, Func<bool> condition)
+		{
+			return Do(what, condition);
+		}
+
+		public GameRun Wait(double seconds)
+		{
+			double until = -1;
+			return Do("wait " + seconds + " s", () =>
+			{
+				if (until < 0)
+					until = _clock.Elapsed.TotalSeconds + seconds;
+				return _clock.Elapsed.TotalSeconds >= until;
+			});
+		}
+
+		/// <summary>Holds the keys for a few frames, then lets them go for a few frames.</summary>
+		public GameRun Press(params Keys[] keys)
+		{
+			return Hold(0.1, keys);
+		}
+
+		public GameRun Hold(double seconds, params Keys[] keys)
+		{
+			int frame = 0;
+			double until = -1;
+			return Do("press " + string.Join("+", keys), () =>
+			{
+				if (until < 0)
+				{
+					until = _clock.Elapsed.TotalSeconds + seconds;
+					_held.UnionWith(keys);
+				}
+				if (_clock.Elapsed.TotalSeconds < until)
+					return false;
+				_held.ExceptWith(keys);
+				return ++frame > 3;
+			});
+		}
+
+		KeyboardState NextFrame()
+		{
+			if (_failure == null && _step < _steps.Count)
+			{
+				KeyValuePair<string, Func<bool>> step = _steps[_step];
+				if (step.Value())
+				{
+					_step++;
+					_stepStarted = _clock.Elapsed.TotalSeconds;
+				}
+				else if (_clock.Elapsed.TotalSeconds - _stepStarted > StepTimeout)
+				{
+					_failure = "timed out at step " + _step + ": " + step.Key;
+				}
+			}
+			if ((_failure != null || _step == _steps.Count) && !Core.HasShutDown && !_shutdownAsked)
+			{
+				_shutdownAsked = true;
+				Core.GameEngine.Shutdown();
+			}
+			return new KeyboardState(new List<Keys>(_held).ToArray());
+		}
+
+		bool _shutdownAsked;
+
+		/// <summary>Runs the program; returns when it has ended.</summary>
+		public void Run()
+		{
+			EasyStorageSettings.SaveFolder = SaveFolder;
+			KeyboardInputState.Source = NextFrame;
+			_clock.Start();
+			try
+			{
+				MethodInfo main = typeof(global::GameEngine.GameEngine).Assembly.EntryPoint;
+				main.Invoke(null, new object[] { new string[0] });
+			}
+			catch (TargetInvocationException e)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+			finally
+			{
+				KeyboardInputState.Source = Keyboard.GetState;
+			}
+			Assert.True(_failure == null, _failure);
+			Assert.True(_step == _steps.Count, "the game ended at step " + _step + " of " + _steps.Count);
+		}
+
+		/// <summary>From the title screen: Start signs in a profile, Start again leads to the main menu.</summary>
+		public GameRun ToMainMenu()
+		{
+			return WaitUntil("intro shown", () => Core.GameStateManager != null && Core.GameStateManager.CurrentGameState == GameState.Intro)
+				.Press(Keys.Enter)
+				.WaitUntil("profile signed in", () => Core.SessionManager.LocalPlayers.Count == 1)
+				.Press(Keys.Enter)
+				.WaitUntil("main menu", () => Core.GameStateManager.CurrentGameState == GameState.Menu
+					&& Core.MenuManager.CurrentScreen == AllMenus.MainMenu);
+		}
+	}
+}
