@@ -6,6 +6,7 @@ using System.Reflection;
 using EasyStorage;
 using Microsoft.Xna.Framework.Input;
 using Xen.Input.State;
+using PuzzleSimple;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -133,6 +134,77 @@ namespace GameEngine.Tests
 			Assert.True(_failure == null, _failure);
 			Assert.True(_step == _steps.Count, "the game ended at step " + _step + " of " + _steps.Count);
 		}
+
+		/// <summary>A non-public field of one of the game's objects, read for a check.</summary>
+		public static T Field<T>(object owner, string name)
+		{
+			for (Type type = owner.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (field != null)
+					return (T)field.GetValue(owner);
+			}
+			throw new MissingFieldException(owner.GetType().Name, name);
+		}
+
+		/// <summary>The puzzle grid now in the game world, if any.</summary>
+		public static PuzzleSimple.Grid Grid
+		{
+			get
+			{
+				foreach (GameObjectDrawable drawable in Core.GameWorld.ListDrawable)
+					if (drawable is PuzzleSimple.PuzzleSimple)
+						return Field<PuzzleSimple.Grid>(drawable, "grid");
+				return null;
+			}
+		}
+
+		/// <summary>From the main menu: Play, then Start with the Play menu's current settings.</summary>
+		public GameRun StartPuzzle(params Keys[] playMenuKeys)
+		{
+			Press(Keys.A).WaitUntil("play menu", () => Core.MenuManager.CurrentScreen == AllMenus.PlayMenu);
+			foreach (Keys key in playMenuKeys)
+				Press(key);
+			return Press(Keys.A).Press(Keys.A)
+				.WaitUntil("puzzle shown", () => Core.GameStateManager.CurrentGameState == GameState.Play
+					&& Grid != null && Grid.GridState == GridState.Start);
+		}
+
+		/// <summary>Presses the keys that put every chip of a scrambled grid back in its place, one swap at a time.</summary>
+		public GameRun SolveGrid()
+		{
+			return Do("solve", () =>
+			{
+				if (_held.Count > 0 || --_pause > 0)
+				{
+					_held.Clear();
+					return false;
+				}
+				_pause = 3;
+				PuzzleSimple.Grid grid = Grid;
+				if (grid.GridState != GridState.Play)
+					return true;
+				List<PuzzleSimple.Chip> chips = new List<PuzzleSimple.Chip>(grid.chipList);
+				chips.Sort((a, b) => a.correctGridPosition.Y != b.correctGridPosition.Y
+					? b.correctGridPosition.Y - a.correctGridPosition.Y : a.correctGridPosition.X - b.correctGridPosition.X);
+				PuzzleSimple.Chip chip = chips.Find(c => c.gridPosition != c.correctGridPosition);
+				if (chip == null)
+					return false;
+				PuzzleSimple.Chip selected = Field<PuzzleSimple.Chip>(grid, "selectedChip");
+				Microsoft.Xna.Framework.Point from = selected.gridPosition, to = chip.gridPosition;
+				if (selected != chip)
+				{
+					_held.Add(from.X < to.X ? Keys.Right : from.X > to.X ? Keys.Left : from.Y < to.Y ? Keys.Up : Keys.Down);
+					return false;
+				}
+				Microsoft.Xna.Framework.Point target = chip.correctGridPosition;
+				_held.Add(Keys.A);
+				_held.Add(to.X < target.X ? Keys.Right : to.X > target.X ? Keys.Left : to.Y < target.Y ? Keys.Up : Keys.Down);
+				return false;
+			});
+		}
+
+		int _pause;
 
 		/// <summary>From the title screen: Start signs in a profile, Start again leads to the main menu.</summary>
 		public GameRun ToMainMenu()
