@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Loader;
 using EasyStorage;
 using Microsoft.Xna.Framework.Input;
 using Xen.Input.State;
@@ -133,6 +134,40 @@ namespace GameEngine.Tests
 			}
 			Assert.True(_failure == null, _failure);
 			Assert.True(_step == _steps.Count, "the game ended at step " + _step + " of " + _steps.Count);
+		}
+
+		/// <summary>
+		/// The game keeps its state in statics, as a program that runs once a process may. Called first
+		/// in a test, this runs that test again in a load context of its own, with fresh copies of the game
+		/// and its libraries, and answers true; inside that context it answers false.
+		/// </summary>
+		public static bool RunIsolated()
+		{
+			if (AssemblyLoadContext.GetLoadContext(typeof(GameRun).Assembly) != AssemblyLoadContext.Default)
+				return false;
+			MethodBase test = new StackFrame(1).GetMethod();
+			Assembly copy = new FreshContext().LoadFromAssemblyPath(typeof(GameRun).Assembly.Location);
+			Type type = copy.GetType(test.DeclaringType.FullName);
+			try
+			{
+				type.GetMethod(test.Name).Invoke(Activator.CreateInstance(type), null);
+			}
+			catch (TargetInvocationException e)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+			return true;
+		}
+
+		sealed class FreshContext : AssemblyLoadContext
+		{
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(Path.GetDirectoryName(typeof(GameRun).Assembly.Location), name.Name + ".dll");
+				if (name.Name.StartsWith("xunit") || !File.Exists(path))
+					return null;
+				return LoadFromAssemblyPath(path);
+			}
 		}
 
 		/// <summary>A non-public field of one of the game's objects, read for a check.</summary>

@@ -9,6 +9,7 @@ namespace GameEngine.Tests
 		[Fact]
 		public void IntroSignInLeadsToTheMainMenuWhereTheSelectionMoves()
 		{
+			if (GameRun.RunIsolated()) return;
 			MenuEntry first = null;
 			new GameRun()
 				.ToMainMenu()
