@@ -100,10 +100,12 @@ namespace GameEngine.Tests
 				}
 				else if (_clock.Elapsed.TotalSeconds - _stepStarted > StepTimeout)
 				{
-					_failure = "timed out at step " + _step + ": " + step.Key;
+					_failure = "timed out at step " + _step + ": " + step.Key + " (" + Core.GameStateManager.CurrentGameState.GetType().Name
+						+ ", " + Core.MenuManager.CurrentScreen.GetType().Name + " " + Core.MenuManager.CurrentScreen.MenuState + ")";
 				}
 			}
-			if ((_failure != null || _step == _steps.Count) && !Core.HasShutDown && !_shutdownAsked)
+			if ((_failure != null || _step == _steps.Count) && !Core.HasShutDown && !_shutdownAsked
+				&& (_failure != null || !Core.IsShuttingDown))
 			{
 				_shutdownAsked = true;
 				Core.GameEngine.Shutdown();
@@ -146,17 +148,23 @@ namespace GameEngine.Tests
 			if (AssemblyLoadContext.GetLoadContext(typeof(GameRun).Assembly) != AssemblyLoadContext.Default)
 				return false;
 			MethodBase test = new StackFrame(1).GetMethod();
+			InFreshContext(test.DeclaringType, test.Name);
+			return true;
+		}
+
+		/// <summary>Runs a public method of a test class in a load context of its own (a new start of the program).</summary>
+		public static void InFreshContext(Type testClass, string method, params object[] args)
+		{
 			Assembly copy = new FreshContext().LoadFromAssemblyPath(typeof(GameRun).Assembly.Location);
-			Type type = copy.GetType(test.DeclaringType.FullName);
+			Type type = copy.GetType(testClass.FullName);
 			try
 			{
-				type.GetMethod(test.Name).Invoke(Activator.CreateInstance(type), null);
+				type.GetMethod(method).Invoke(Activator.CreateInstance(type), args);
 			}
 			catch (TargetInvocationException e)
 			{
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 			}
-			return true;
 		}
 
 		sealed class FreshContext : AssemblyLoadContext
@@ -170,7 +178,7 @@ namespace GameEngine.Tests
 			}
 		}
 
-		/// <summary>A non-public field of one of the game's objects, read for a check.</summary>
+		/// <summary>A non-public field or property of one of the game's objects, read for a check.</summary>
 		public static T Field<T>(object owner, string name)
 		{
 			for (Type type = owner.GetType(); type != null; type = type.BaseType)
@@ -178,8 +186,53 @@ namespace GameEngine.Tests
 				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 				if (field != null)
 					return (T)field.GetValue(owner);
+				PropertyInfo property = type.GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (property != null)
+					return (T)property.GetValue(owner);
 			}
 			throw new MissingFieldException(owner.GetType().Name, name);
+		}
+
+		/// <summary>The texts of the announces the game shows now.</summary>
+		public static List<string> Announces
+		{
+			get
+			{
+				List<string> texts = new List<string>();
+				foreach (GameObjectDrawable drawable in Field<List<GameObjectDrawable>>(Core.GlobalManager, "listDrawable"))
+				{
+					if (drawable is GlobalComponents.HudAnnounce)
+					{
+						foreach (string part in new[] { "_hudText", "_hudTextScore", "_hudTextScoreTime" })
+						{
+							HUD.HudTextComponent text = Field<HUD.HudTextComponent>(drawable, part);
+							if (text != null)
+								texts.Add(TextOf(text._superSpriteText));
+						}
+					}
+				}
+				return texts;
+			}
+		}
+
+		/// <summary>The text a sprite text of the game holds.</summary>
+		public static string TextOf(SuperSpriteText text)
+		{
+			return Field<Xen.Ex.Graphics2D.TextElement>(text, "_textElement").Text.ToString();
+		}
+
+		public static bool Announced(string text)
+		{
+			return Announces.Exists(a => a.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+		}
+
+		/// <summary>The game object of this type now in the game world, if any.</summary>
+		public static T InWorld<T>() where T : GameObjectDrawable
+		{
+			foreach (GameObjectDrawable drawable in Core.GameWorld.ListDrawable)
+				if (drawable is T)
+					return (T)drawable;
+			return null;
 		}
 
 		/// <summary>The puzzle grid now in the game world, if any.</summary>
@@ -240,6 +293,15 @@ namespace GameEngine.Tests
 		}
 
 		int _pause;
+
+		/// <summary>Waits until the screen is shown and its transition is over, so that it takes input.</summary>
+		public GameRun WaitForMenu(Func<MenuScreen> screen)
+		{
+			return WaitUntil("menu", () => Core.MenuManager.CurrentScreen == screen()
+				&& screen().MenuState == MenuState.Active
+				&& Core.GameStateManager.CurrentGameState != GameState.TransitionToMenu
+				&& Core.GameStateManager.CurrentGameState != GameState.Transition);
+		}
 
 		/// <summary>From the title screen: Start signs in a profile, Start again leads to the main menu.</summary>
 		public GameRun ToMainMenu()
