@@ -152,14 +152,14 @@ namespace GameEngine.Tests
 			return true;
 		}
 
-		/// <summary>Runs a public method of a test class in a load context of its own (a new start of the program).</summary>
+		/// <summary>Runs a method of a test class in a load context of its own (a new start of the program).</summary>
 		public static void InFreshContext(Type testClass, string method, params object[] args)
 		{
 			Assembly copy = new FreshContext().LoadFromAssemblyPath(typeof(GameRun).Assembly.Location);
 			Type type = copy.GetType(testClass.FullName);
 			try
 			{
-				type.GetMethod(method).Invoke(Activator.CreateInstance(type), args);
+				type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Activator.CreateInstance(type), args);
 			}
 			catch (TargetInvocationException e)
 			{

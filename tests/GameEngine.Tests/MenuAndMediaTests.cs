@@ -25,7 +25,7 @@ namespace GameEngine.Tests
 			GameRun.InFreshContext(typeof(MenuAndMediaTests), nameof(TheTimeStaysHidden), folder);
 		}
 
-		public void HideTheTimeThenLeaveTheMovesWithB(string folder)
+		void HideTheTimeThenLeaveTheMovesWithB(string folder)
 		{
 			GameRun run = new GameRun(folder);
 			run.ToMainMenu()
@@ -46,7 +46,7 @@ namespace GameEngine.Tests
 				.Run();
 		}
 
-		public void TheTimeStaysHidden(string folder)
+		void TheTimeStaysHidden(string folder)
 		{
 			new GameRun(folder).ToMainMenu()
 				.Do("loaded", () => !Core.MenuManager.ActivePlayer.Options.showTime && Core.MenuManager.ActivePlayer.Options.showMoves)

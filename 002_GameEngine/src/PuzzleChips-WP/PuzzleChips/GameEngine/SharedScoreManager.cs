@@ -64,6 +64,7 @@ namespace GameEngine
                     // Don't add degenerate score objects
                     var score = new SharedScore(mediaIdList, dificulty, secondsTaken, movesMade, gamertag);
                     SharedScoreList.Add(score);
+                    mediaIdListUpdated = true;
                 }
 
                 return mediaIdListUpdated;
