@@ -29,7 +29,13 @@ namespace GameEngine.Tests
 
 		public GameRun(string saveFolder = null)
 		{
-			SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "puzzled-test-" + Guid.NewGuid().ToString("N"));
+			SaveFolder = saveFolder ?? NewSaveFolder();
+		}
+
+		/// <summary>A folder of its own for one test's saves.</summary>
+		public static string NewSaveFolder()
+		{
+			return Path.Combine(Path.GetTempPath(), "puzzled-test-" + Guid.NewGuid().ToString("N"));
 		}
 
 		public string SaveFolder { get; private set; }
@@ -301,6 +307,14 @@ namespace GameEngine.Tests
 				&& screen().MenuState == MenuState.Active
 				&& Core.GameStateManager.CurrentGameState != GameState.TransitionToMenu
 				&& Core.GameStateManager.CurrentGameState != GameState.Transition);
+		}
+
+		/// <summary>Up Up Down Down Left Right Left Right B A.</summary>
+		public GameRun EnterTheCode()
+		{
+			return Press(Keys.Up).Press(Keys.Up).Press(Keys.Down).Press(Keys.Down)
+				.Press(Keys.Left).Press(Keys.Right).Press(Keys.Left).Press(Keys.Right)
+				.Press(Keys.B).Press(Keys.A);
 		}
 
 		/// <summary>From the title screen: Start signs in a profile, Start again leads to the main menu.</summary>

@@ -20,7 +20,7 @@ namespace GameEngine.Tests
 		[Fact]
 		public void OptionsAreSavedWithAKeptWithBAndLoadedOnTheNextStart()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "puzzled-test-" + System.Guid.NewGuid().ToString("N"));
+			string folder = GameRun.NewSaveFolder();
 			GameRun.InFreshContext(typeof(MenuAndMediaTests), nameof(HideTheTimeThenLeaveTheMovesWithB), folder);
 			GameRun.InFreshContext(typeof(MenuAndMediaTests), nameof(TheTimeStaysHidden), folder);
 		}
@@ -190,9 +190,7 @@ namespace GameEngine.Tests
 				})
 				.WaitUntil("moves announced", () => GameRun.Announced("You've got the moves"))
 				.Do("others not earned", () => Core.MenuManager.ActivePlayer.Achievements.Achievements.FindAll(a => a.IsDone).Count == 1)
-				.Press(Keys.Up).Press(Keys.Up).Press(Keys.Down).Press(Keys.Down)
-				.Press(Keys.Left).Press(Keys.Right).Press(Keys.Left).Press(Keys.Right)
-				.Press(Keys.B).Press(Keys.A)
+				.EnterTheCode()
 				.WaitUntil("the code", () => Core.MenuManager.ActivePlayer.Achievements.Achievements.Exists(a => a is AchievementCode && a.IsDone)
 					&& GameRun.Announced("The code"))
 				.WaitUntil("saved", () => File.Exists(Path.Combine(run.SaveFolder, "Puzzled - Player 1", "PlayerAchievements")))

@@ -14,7 +14,7 @@ namespace GameEngine.Tests
 		[Fact]
 		public void ScoreAchievementsAndSharedBestAreLoadedByTheNextStart()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "puzzled-test-" + System.Guid.NewGuid().ToString("N"));
+			string folder = GameRun.NewSaveFolder();
 			GameRun.InFreshContext(typeof(SaveTrialExitTests), nameof(SolveAPuzzleAndEnterTheCode), folder);
 			GameRun.InFreshContext(typeof(SaveTrialExitTests), nameof(TheScoreIsBack), folder);
 		}
@@ -32,9 +32,7 @@ namespace GameEngine.Tests
 				.WaitForMenu(() => AllMenus.PostGameMenu)
 				.Press(Keys.A)
 				.WaitForMenu(() => AllMenus.MainMenu)
-				.Press(Keys.Up).Press(Keys.Up).Press(Keys.Down).Press(Keys.Down)
-				.Press(Keys.Left).Press(Keys.Right).Press(Keys.Left).Press(Keys.Right)
-				.Press(Keys.B).Press(Keys.A)
+				.EnterTheCode()
 				.WaitUntil("everything written", () => Core.MenuManager.ActivePlayer.Achievements.Achievements.Exists(a => a is AchievementCode && a.IsDone)
 					&& !Core.StorageManager.AreTherePendingOperations()
 					&& File.Exists(Path.Combine(folder, "Puzzled Scores", "SharedScore")))
@@ -61,9 +59,7 @@ namespace GameEngine.Tests
 		{
 			if (GameRun.RunIsolated()) return;
 			new GameRun("").ToMainMenu()
-				.Press(Keys.Up).Press(Keys.Up).Press(Keys.Down).Press(Keys.Down)
-				.Press(Keys.Left).Press(Keys.Right).Press(Keys.Left).Press(Keys.Right)
-				.Press(Keys.B).Press(Keys.A)
+				.EnterTheCode()
 				.WaitUntil("earned, dropped", () => Core.StorageManager.NotUsingStorageDevice
 					&& Core.MenuManager.ActivePlayer.Achievements.Achievements.Exists(a => a is AchievementCode && a.IsDone)
 					&& !Core.StorageManager.AreTherePendingOperations())
