@@ -264,6 +264,12 @@ namespace GameEngine.Tests
 					&& Grid != null && Grid.GridState == GridState.Start);
 		}
 
+		/// <summary>On a new puzzle: B cancels the first-puzzle tutorial, A scrambles.</summary>
+		public GameRun Scramble()
+		{
+			return Press(Keys.B).Press(Keys.A).WaitUntil("scrambled", () => Grid.GridState == GridState.Play);
+		}
+
 		/// <summary>Presses the keys that put every chip of a scrambled grid back in its place, one swap at a time.</summary>
 		public GameRun SolveGrid()
 		{

@@ -17,9 +17,7 @@ namespace GameEngine.Tests
 			run.ToMainMenu()
 				.StartPuzzle()
 				.Do("grid is 4 by 3", () => GameRun.Grid.chipCount == 12)
-				.Press(Keys.B)
-				.Press(Keys.A)
-				.WaitUntil("scrambled", () => GameRun.Grid.GridState == GridState.Play)
+				.Scramble()
 				.Do("moves so far", () => { movesBefore = Core.ScoreEngine.MovesCounter; return true; })
 				.Press(Keys.A, Keys.Right)
 				.WaitUntil("a move counted", () => Core.ScoreEngine.MovesCounter == movesBefore + 1)
@@ -101,9 +99,7 @@ namespace GameEngine.Tests
 			System.Collections.Generic.List<uint> pictures = null;
 			new GameRun().ToMainMenu()
 				.StartPuzzle()
-				.Press(Keys.B)
-				.Press(Keys.A)
-				.WaitUntil("scrambled", () => GameRun.Grid.GridState == GridState.Play)
+				.Scramble()
 				.Do("pictures", () => { pictures = new System.Collections.Generic.List<uint>(MediaProvider.GetUsedMediaList()); return true; })
 				.Press(Keys.Enter)
 				.WaitUntil("paused", () => Core.MenuManager.CurrentScreen == AllMenus.PauseMenu

@@ -23,9 +23,7 @@ namespace GameEngine.Tests
 		{
 			new GameRun(folder).ToMainMenu()
 				.StartPuzzle()
-				.Press(Keys.B)
-				.Press(Keys.A)
-				.WaitUntil("scrambled", () => GameRun.Grid.GridState == GridState.Play)
+				.Scramble()
 				.SolveGrid()
 				.WaitUntil("complete", () => GameRun.Grid.GridState == GridState.Complete)
 				.Press(Keys.A)
