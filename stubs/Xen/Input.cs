@@ -18,7 +18,7 @@ namespace Xen.Input.State
 		public bool IsDown { get { return _down; } }
 		public bool OnPressed { get { return _down && !_wasDown; } }
 		public bool OnReleased { get { return !_down && _wasDown; } }
-		public float DownDuration { get { return _down ? _duration : 0; } }
+		public float DownDuration { get { return _down ? _duration : OnReleased ? _previousDuration : 0; } }
 
 		/// <summary>True when pressed, then again every <paramref name="repeatRate"/> seconds once held past <paramref name="initialDelay"/>.</summary>
 		public bool OnPressedRepeats(float initialDelay, float repeatRate)

@@ -78,17 +78,21 @@ namespace GameEngine.Tests
 
 		public GameRun Hold(double seconds, params Keys[] keys)
 		{
+			return Down(keys).Wait(seconds).Up(keys);
+		}
+
+		/// <summary>Holds the keys down until <see cref="Up"/> lets them go.</summary>
+		public GameRun Down(params Keys[] keys)
+		{
+			return Do("hold " + string.Join("+", keys), () => { _held.UnionWith(keys); return true; });
+		}
+
+		/// <summary>Lets the keys go for a few frames.</summary>
+		public GameRun Up(params Keys[] keys)
+		{
 			int frame = 0;
-			double until = -1;
-			return Do("press " + string.Join("+", keys), () =>
+			return Do("let go " + string.Join("+", keys), () =>
 			{
-				if (until < 0)
-				{
-					until = _clock.Elapsed.TotalSeconds + seconds;
-					_held.UnionWith(keys);
-				}
-				if (_clock.Elapsed.TotalSeconds < until)
-					return false;
 				_held.ExceptWith(keys);
 				return ++frame > 3;
 			});
