@@ -6,7 +6,7 @@ namespace GameEngine
 {
     class EntryColorR : MultipleValueEntry<int>
     {
-        protected float time = 0;
+        protected float time = 1.0000f;
         protected int number = 0;
         public EntryColorR(Vector2 position)
             : base(AllMenus.OptionsMenu, "Red:", position)

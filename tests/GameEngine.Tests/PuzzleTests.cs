@@ -32,7 +32,7 @@ namespace GameEngine.Tests
 		}
 	
 		[Fact]
-		public void DoubleSidedPuzzleTurnsAndFlipsPiecesCountingEachFlip()
+		public void DoubleSidedPuzzleTeachesMovingThenTurnsAndFlipsPiecesCountingEachFlip()
 		{
 			if (GameRun.RunIsolated()) return;
 			long movesBefore = 0;
@@ -40,11 +40,15 @@ namespace GameEngine.Tests
 			new GameRun().ToMainMenu()
 				.StartPuzzle(Keys.Down, Keys.Right)
 				.Do("two pictures", () => GameRun.Grid.doubleFaced && GameRun.Grid.mediaProviderB != null)
-				.Press(Keys.B)
+				.Press(Keys.A)
 				.Press(Keys.X)
 				.WaitUntil("turned to the back", () => GameRun.Grid.cameraHelper.isSwitched)
 				.Press(Keys.A)
 				.WaitUntil("scrambled", () => GameRun.Grid.GridState == GridState.Play)
+				.Do("the tutorial teaches moving first", () => TutorialStep() == "Move")
+				.Press(Keys.Right)
+				.Press(Keys.A, Keys.Right)
+				.WaitUntil("then flipping", () => TutorialStep() == "FlipHorizontally")
 				.Do("selected piece", () =>
 				{
 					selected = GameRun.Field<Chip>(GameRun.Grid, "selectedChip");
@@ -59,6 +63,11 @@ namespace GameEngine.Tests
 		}
 
 		bool flippedBefore;
+
+		static string TutorialStep()
+		{
+			return GameRun.Field<object>(GameRun.Grid, "_tutorialState").ToString();
+		}
 
 		[Fact]
 		public void FirstPuzzleTutorialTeachesSolutionHintAndSelectionSizeThenIsSaved()

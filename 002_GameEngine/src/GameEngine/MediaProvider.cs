@@ -9,7 +9,7 @@ namespace GameEngine
 		// Management of the media list
 		protected static List<MediaContentDescription> MediaList;
 		protected static List<uint> mediaUsed = new List<uint>();
-		protected static List<uint> mediaExceptionList = new List<uint>();
+		protected List<uint> mediaExceptionList = new List<uint>();
 		public static MediaContentDescription invalidDescription = MediaContentDescription.GetInvalidMediaContentDescription();
 		
 		

@@ -282,7 +282,7 @@ namespace GameEngine
                     {
                         if (!IsEnabled)
                         {
-                            Core.SessionManager.GetCurrentActivePlayer().Options.MusicVolume = 0.5f;
+                            player.Options.MusicVolume = 0.5f;
                             MusicVolume = 0.5f;
                             _fadeVolumeFactor = 0f;
                             _doAnnouncePlaylist = true;
@@ -385,7 +385,7 @@ namespace GameEngine
                         _fadeVolumeFactor = 1f;
                         _fadeState = FadeState.None;
                     }
-                    if ((_counter % 6) == 0)
+                    if ((_counter % 6) == 0 || _fadeState == FadeState.None)
                     {
                         MediaPlayer.Volume = _musicVolume * _fadeVolumeFactor;
                         _counter = 0;

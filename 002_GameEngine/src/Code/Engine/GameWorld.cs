@@ -211,7 +211,8 @@ namespace GameEngine
 
         public GameObjectPhysical GetGameObjectByRigidBodyId(int rigidBodyId)
         {
-            GameObjectPhysical tempGameObjectPhysical = this._gameObjectPhysicalRigidIdMap[rigidBodyId];
+            GameObjectPhysical tempGameObjectPhysical = null;
+            this._gameObjectPhysicalRigidIdMap.TryGetValue(rigidBodyId, out tempGameObjectPhysical);
 
             if (tempGameObjectPhysical == null)
                 throw new System.Exception("Game Object by RigidBodyId not present in GameWorld: " + rigidBodyId);

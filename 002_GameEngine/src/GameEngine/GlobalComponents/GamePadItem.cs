@@ -52,7 +52,8 @@ namespace GameEngine.GlobalComponents
             }
             set
             {
-                iconTextureElement.Size = value;
+                if (useIcon)
+                    iconTextureElement.Size = value;
 
                 SetTextPosition();
             }
@@ -78,7 +79,7 @@ namespace GameEngine.GlobalComponents
             this.itemPosition = ItemPosition;
             this.relativeTextPosition = TextPosition;
 
-            if(buttonTextureName.Length!= 0 && buttonTextureName!=null)
+            if(buttonTextureName!=null && buttonTextureName.Length!= 0)
             {
                 this.iconName = buttonTextureName;
                 this.useIcon = true;
@@ -191,30 +192,31 @@ namespace GameEngine.GlobalComponents
         private void SetTextPosition()
         {
             Vector2 pos = Vector2.Zero;
+            Vector2 iconSize = useIcon ? iconTextureElement.Size : Vector2.Zero;
 
             //always get troubles with scale x and y mixed up!!!!
 
             switch (relativeTextPosition)
             {
                 case GamePadItemTextPosition.Above:
-                    pos.Y = iconTextureElement.Size.Y; //corrects sprite text at the same time
-                    pos.X = (iconTextureElement.Size.X / 2) - superItemText.Size.X / 2;
+                    pos.Y = iconSize.Y; //corrects sprite text at the same time
+                    pos.X = (iconSize.X / 2) - superItemText.Size.X / 2;
                    
                     break;
 
                 case GamePadItemTextPosition.Bellow:
                     pos.Y = -superItemText.Size.Y;
-                    pos.X = (iconTextureElement.Size.X / 2) - superItemText.Size.X / 2;
+                    pos.X = (iconSize.X / 2) - superItemText.Size.X / 2;
                     break;
 
                 case GamePadItemTextPosition.Left:
-                    pos.Y = (iconTextureElement.Size.Y/ 2) - superItemText.Size.Y/2;
+                    pos.Y = (iconSize.Y/ 2) - superItemText.Size.Y/2;
                     pos.X = -superItemText.Size.X;
                     break;
 
                 case GamePadItemTextPosition.Right:
-                    pos.Y = (iconTextureElement.Size.Y / 2) - superItemText.Size.Y / 2;
-                    pos.X = iconTextureElement.Size.X;
+                    pos.Y = (iconSize.Y / 2) - superItemText.Size.Y / 2;
+                    pos.X = iconSize.X;
                     break;
             }
 

@@ -117,11 +117,12 @@ namespace GameEngine
             if (EntryList.Count == 0)
                 return;
 
+            int entriesLeft = EntryList.Count;
             do
             {
                 SelectedEntryIndex--;
             }
-            while (!SelectedEntry.Selectable);
+            while (!SelectedEntry.Selectable && --entriesLeft > 0);
         }
 
         public virtual void Down(PlayerInformation palyer)
@@ -129,11 +130,12 @@ namespace GameEngine
             if (EntryList.Count == 0)
                 return;
 
+            int entriesLeft = EntryList.Count;
             do
             {
                 SelectedEntryIndex++;
             }
-            while (!SelectedEntry.Selectable);
+            while (!SelectedEntry.Selectable && --entriesLeft > 0);
         }
 
         public virtual void Left(PlayerInformation player)

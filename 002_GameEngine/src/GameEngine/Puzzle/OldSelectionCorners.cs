@@ -128,6 +128,7 @@ namespace PuzzleSimple
             Vector4 targetFirstNegative = currentColor + (new Vector4(s2, s2, s2, s2 * shinnyAlpha));
             Vector4 targetSecondNegative = currentColor + (new Vector4(s2, s2, s2, s2 * shinnyAlpha));
             Vector4 targetThirdNegative = currentColor + (new Vector4(s3, s3, s3, s3 * shinnyAlpha));
+            SetColor(targetFirstNegative);
 
         }
         private void updateSize(UpdateState state)

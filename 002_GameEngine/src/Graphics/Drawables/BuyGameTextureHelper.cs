@@ -57,7 +57,7 @@ namespace GameEngine.Graphics.Drawables
             this._motivationalSpeech.Position = new Vector2(0.05f, 0.95f);
             this._motivationalSpeech.Scale = this._stringScale;
             
-            this._drawTarget = new DrawTargetTexture2D(new Camera2D(true), (int) this._drawSize.X, (int) this._drawSize.Y, SurfaceFormat.Dxt5);
+            this._drawTarget = new DrawTargetTexture2D(new Camera2D(true), (int) this._drawSize.X, (int) this._drawSize.Y, SurfaceFormat.Color);
         }
 
         public Texture2D GetTexture()

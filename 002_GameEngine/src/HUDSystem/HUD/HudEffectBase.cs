@@ -81,7 +81,7 @@ namespace GameEngine.HUD.Effects
 					if (effectMotion == HudEffectsMotion.Smooth)
 						Vector2.SmoothStep(ref initialScale, ref targetScale, elapsedTime / duration, out hudComponent.Scale);
 					else
-						Vector2.Lerp(ref initialScale, ref targetScale, elapsedTime / duration, out hudComponent.Scale);
+						Vector2.Lerp(ref initialScale, ref targetScale, MathHelper.Min(elapsedTime / duration, 1), out hudComponent.Scale);
 				}
 				else
 					Vector2.Lerp(ref initialScale, ref targetScale, curveMotion.Evaluate(elapsedTime / duration), out hudComponent.Scale);
@@ -177,7 +177,7 @@ namespace GameEngine.HUD.Effects
 					if (effectMotion == HudEffectsMotion.Smooth)
 						Vector4.SmoothStep(ref initialColor, ref finalColor, elapsedTime / duration, out position);
 					else
-						Vector4.Lerp(ref initialColor, ref finalColor, elapsedTime / duration, out position);
+						Vector4.Lerp(ref initialColor, ref finalColor, MathHelper.Min(elapsedTime / duration, 1), out position);
 
 				}
 				else

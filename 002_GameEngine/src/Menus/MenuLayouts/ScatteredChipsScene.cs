@@ -123,7 +123,7 @@ namespace GameEngine.Menus.MenuLayouts
             } while
                 (this.isNearOtherChip(pos) && tryCounter < numTries);
 
-            if (tryCounter >= numTries)
+            if (this.isNearOtherChip(pos))
                 return false;
 
             return true;

@@ -133,6 +133,7 @@ namespace GameEngine
         {
             if (!_wasNotUsingStorage == Core.StorageManager.NotUsingStorageDevice)
             {               
+                _wasNotUsingStorage = Core.StorageManager.NotUsingStorageDevice;
                 Core.GlobalManager.GamePadHud.UpdateOptionskButtons();                
             }
 

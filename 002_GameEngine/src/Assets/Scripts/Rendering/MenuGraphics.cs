@@ -37,6 +37,7 @@ namespace GameEngine
             textColor = Core.GraphicsEngine.IsLowResolution ? Color.DarkSlateGray : Color.Gray;
             disabledTextColor = new Color(textColor.ToVector4() * 0.5f);
             selectedTextColor = Core.GraphicsEngine.IsLowResolution ? Color.Black : Color.White;
+            titleColor = selectedTextColor;
 
             TitleScale = 1.0f;
             TextScale = 1.0f;

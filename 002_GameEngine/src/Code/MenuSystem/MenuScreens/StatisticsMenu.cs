@@ -124,20 +124,20 @@ namespace GameEngine
             EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Urban progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
 
             //----------------------------
-            // THEME SPORTS - STATISTICS
+            // THEME FLOWERS - STATISTICS
             //----------------------------
 
             totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Flowers);
             mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Flowers);
-            EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Sports progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
+            EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Flowers progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
 
             //----------------------------
-            // THEME ANIMALS - STATISTICS
+            // THEME ABSTRACT - STATISTICS
             //----------------------------
 
             totalMediaCount = MediaProvider.SizeOfMediaLibraryByTheme(MediaTheme.Abstract);
             mediaIdListCount = MediaProvider.SizeOfMediaIDListByTheme(info.SolvedMediaIDList, MediaTheme.Abstract);
-            EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Animals progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
+            EntryList.Add(new EntryInfoStatistics(Vector2.Zero, "Theme Abstract progress: " + (mediaIdListCount / totalMediaCount).ToString("P1")));
 
             //---------------------------- 
             // GAME SOLVED - STATISTICS    

@@ -144,6 +144,7 @@ namespace GameEngine.HUD
                 {
                     baseEffectsParallelList.RemoveAt(i);
                     baseEffectSerialOrder.RemoveAt(i);
+                    i--;
                 }
             }
 

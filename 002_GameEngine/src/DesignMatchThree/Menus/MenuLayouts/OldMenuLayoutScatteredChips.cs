@@ -249,6 +249,8 @@ namespace GameEngine.Menus.MenuLayouts
             targetConfig = configList[tempCount].createCopy();
 
             currentConfig = targetConfig;
+            entryPositionList.Clear();
+            setEntryPositions();
 
             base.setIndexedLayoutConfig(configIndex);
         }

@@ -470,6 +470,7 @@ namespace GameEngine.LOGiC
                             kvp.Value.ChangeMedia(currentChip.MediaID);
                             tmp = kvp.Value;
                             linked = true;
+                            unlinked.Remove(kvp.Key);
                             break;
                         }
                     }

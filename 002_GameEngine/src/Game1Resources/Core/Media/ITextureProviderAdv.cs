@@ -72,12 +72,12 @@ namespace GameEngine
                 throw new NullReferenceException("Check ITextureProvider constructor: parameter 'DrawTarget2D'");
             }
             renderTargetCube = DrawTargetCube.Clone(false, false);
-            DrawTargetCube.SetFaceRenderEnabled(CubeMapFace.NegativeX, false);
-            DrawTargetCube.SetFaceRenderEnabled(CubeMapFace.PositiveX, false);
-            DrawTargetCube.SetFaceRenderEnabled(CubeMapFace.NegativeY, false);
-            DrawTargetCube.SetFaceRenderEnabled(CubeMapFace.PositiveY, false);
-            DrawTargetCube.SetFaceRenderEnabled(CubeMapFace.NegativeZ, false);
-            DrawTargetCube.SetFaceRenderEnabled(CubeMapFace.PositiveZ, false);
+            renderTargetCube.SetFaceRenderEnabled(CubeMapFace.NegativeX, false);
+            renderTargetCube.SetFaceRenderEnabled(CubeMapFace.PositiveX, false);
+            renderTargetCube.SetFaceRenderEnabled(CubeMapFace.NegativeY, false);
+            renderTargetCube.SetFaceRenderEnabled(CubeMapFace.PositiveY, false);
+            renderTargetCube.SetFaceRenderEnabled(CubeMapFace.NegativeZ, false);
+            renderTargetCube.SetFaceRenderEnabled(CubeMapFace.PositiveZ, false);
             cubeFace = CubeFace;
             renderTargetCube.ClearBuffer.ClearColour = Color.Black;
             desiredTextureSize = DesiredTextureSize;

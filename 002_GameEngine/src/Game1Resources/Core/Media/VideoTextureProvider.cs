@@ -35,6 +35,7 @@ namespace GameEngine
 
             if (contentRegister == null)
             {
+                videoPlayer.Dispose();
                 videoPlayer = (VideoPlayer)MediaLoaderComponent.MediaDictionary[mediaCD.MediaID];
                 loadingComplete = true;
             }

@@ -76,6 +76,7 @@ namespace GameEngine
         {
             sharedVideoPlayer.LoadContent(state);
             video = sharedVideoPlayer.videoPlayerResource.video;
+            videoPlayer.Dispose();
             videoPlayer = sharedVideoPlayer.videoPlayerResource.videoPlayer;
             if (!asynchronousLoad)
             {

@@ -12,9 +12,9 @@ namespace PuzzleSimple
         {
             AlphaEnabled = true;
             DepthTestEnabled = true; 
-            SetAllFacesColor(_defaultColor);
             _defaultColor = Core.GraphicsEngine.ColorTheme.FancyBackColor;
             _defaultColor.A = 89;
+            SetAllFacesColor(_defaultColor);
             Position = position;
             Orientation = Quaternion.Identity;
             Color c = Color.Transparent;
@@ -60,8 +60,8 @@ namespace PuzzleSimple
 
             botRight += new Vector4(to100_botRight);
             topRight += new Vector4(to100_topRight);
-            botLeft += new Vector4(to100_botRight);
-            topLeft += new Vector4(to100_botLeft);
+            botLeft += new Vector4(to100_botLeft);
+            topLeft += new Vector4(to100_topLeft);
 
             botRight.W *= to100_botRight;
             topRight.W *= to100_topRight;

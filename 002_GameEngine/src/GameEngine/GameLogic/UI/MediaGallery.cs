@@ -641,7 +641,7 @@ namespace GameEngine.LOGiC
 
                 if (!avoidOverflow)
                 {
-                    offsetAmount = _chipList[gridOffset].Position;
+                    offsetAmount = _gridIdxMapsChip[gridOffset].Position;
                 }
             }
 
@@ -1250,13 +1250,13 @@ namespace GameEngine.LOGiC
 
         private void SelectNextChip(int nJump, bool loopJump)
         {
-            PauseMedia();
-
             if (zoomDynamicState == ZoomDynamicState.ZoomingIn)
                 return;
 
             if (zoomStaticState == ZoomStaticState.FullScreen && timeSinceLastChange < minimumTimeBetweenChanges)
                 return;
+
+            PauseMedia();
 
             timeSinceLastChange = 0f;
 

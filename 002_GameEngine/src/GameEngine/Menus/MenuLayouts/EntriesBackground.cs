@@ -64,8 +64,9 @@ namespace GameEngine.Menus.MenuLayouts
 
             //Extends the Y axis and fixes the X axis.
             Extremes.X = 0;
-            Extremes.Y = Extremes.Y - (Extremes.W - Extremes.Y) * extraScale;
-            Extremes.W = Extremes.W + (Extremes.W - Extremes.Y) * extraScale;
+            float entriesHeight = Extremes.W - Extremes.Y;
+            Extremes.Y = Extremes.Y - entriesHeight * extraScale;
+            Extremes.W = Extremes.W + entriesHeight * extraScale;
 
             //Calculating the scale
             desiredScale = new Vector3(

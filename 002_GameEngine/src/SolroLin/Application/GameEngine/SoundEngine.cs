@@ -249,6 +249,7 @@ namespace GameEngine
             }
             else if (soundName == "PuzzleComplete")
             {
+                soundName = "Complete11";
                 pitch = 0f;
             }
             else if (soundName == "Complete")

@@ -177,7 +177,11 @@ namespace GameEngine
         {
             //if the font has been recreated inbetween
             if (_textElement.Font != Core.MenuGraphics.spriteFont)
+            {
                 _textElement.Font = Core.MenuGraphics.spriteFont;
+                _textIsDirty = true;
+                _sizeUnscaleIsDirty = true;
+            }
 
             //when text is changed, the drawtarget is recreated.
             if (_textIsDirty)

@@ -175,6 +175,9 @@ namespace GameEngine
         }
         public override void Draw(DrawState state)
         {
+            if (this.instanceCount == 0)
+                return;
+
             if (AlphaEnabled)
             {
                 state.RenderState.Push(ref alphaRenderState);

@@ -246,6 +246,7 @@ namespace GameEngine.Menus.MenuLayouts
 
             //set current too
             currentConfig = targetConfig;
+            updateEntryPositions();
             base.setIndexedLayoutConfig(configIndex);
         }
 

@@ -129,7 +129,7 @@ namespace GameEngine.Menus.MenuLayouts
                 attempts++;
                 isNearChip = (isNearOtherChip(pos) && attempts < maxAttempts);
             } while (isNearChip);
-            if (attempts >= maxAttempts) return false;
+            if (isNearOtherChip(pos)) return false;
             else return true;
         }
 

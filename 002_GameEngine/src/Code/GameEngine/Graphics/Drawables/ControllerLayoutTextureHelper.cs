@@ -181,7 +181,7 @@ namespace GameEngine.Graphics.Drawables
 				new DrawTargetTexture2D(new Xen.Camera.Camera2D(true),
 										(int)_drawSize.X,
 										(int)_drawSize.Y,
-										SurfaceFormat.Dxt5,
+										SurfaceFormat.Color,
 										DepthFormat.None,
 										true,
 										PreferredMultiSampleLevel.None);

@@ -53,7 +53,7 @@ namespace GameEngine
             _textureTitle.AddEffect( new BaseDelay( 0.5f ),
                                      new BaseOpacityShift( 0.0f, 1.0f, HudEffectsMotion.Smooth, 3.0f ) );
 
-            string fileName = (Core.GraphicsEngine.IsLowResolution ? "MiscImages/CompanyLogoLowRes" : "MiscImages/CompanyLogoLowRes");
+            string fileName = (Core.GraphicsEngine.IsLowResolution ? "MiscImages/CompanyLogoLowRes" : "MiscImages/CompanyLogo");
 
             _textureCompany = new HudTextureComponent( fileName, new Vector2( 0.09f, 0.05f ), 0, AnchorPoint.TopLeft );
             _textureCompany.Scale = new Vector2( 0.21f / _textureCompany.SizeUnscaled.X );
@@ -258,7 +258,7 @@ namespace GameEngine
 
 
             _pressStartText.ClearEffects();
-            _pressStartText.AddEffect( new BaseOpacityShift( _textureTitle.Transparency, 0, HudEffectsMotion.Smooth, IntroFadeOutTargetTime ) );
+            _pressStartText.AddEffect( new BaseOpacityShift( _pressStartText.Transparency, 0, HudEffectsMotion.Smooth, IntroFadeOutTargetTime ) );
             _pressStartText.Color = Color.DarkSlateGray.ToVector4();
             _pressStartText.Transparency = 1;
         }

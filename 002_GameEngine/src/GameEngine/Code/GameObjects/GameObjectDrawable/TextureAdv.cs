@@ -159,6 +159,7 @@ namespace GameEngine
                 this.unscaledSize = new Vector2((float)shader.DisplayTexture.Width, (float)shader.DisplayTexture.Height) / 
                     Core.GraphicsEngine.ScreenSize;
                 backGround = new ShaderElement(shader, this.unscaledSize, true);
+                backGround.Position = position;
             }
 
             backGround.AlphaBlendState = AlphaBlendState.PremodulatedAlpha;

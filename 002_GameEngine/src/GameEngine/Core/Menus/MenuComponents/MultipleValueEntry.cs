@@ -75,7 +75,7 @@ namespace GameEngine
         public override void PreDraw(FrameState state)
         {
             string oStr = Name;
-            string srtCurValue = CurrentValue.ToString();
+            string srtCurValue = System.Convert.ToString(CurrentValue);
 
             if (Selected)
             {

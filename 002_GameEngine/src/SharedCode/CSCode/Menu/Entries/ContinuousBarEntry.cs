@@ -139,7 +139,7 @@ namespace GameEngine
 		
 		public override Xen.UpdateFrequency Update(Xen.UpdateState state)
 		{
-			barTex.Scale.X = Value;
+			barTex.Scale.X = (Value - Min) / (Max - Min);
 			barTex.Update(state);
 			barBackTex.Update(state);
 

@@ -66,7 +66,7 @@ namespace GameEngine.HUD.Effects
                     }
                     else
                     {
-                        orientation = MathHelper.Lerp(0, targetOrientation, elapsedTime / duration);
+                        orientation = MathHelper.Lerp(0, targetOrientation, MathHelper.Min(elapsedTime / duration, 1));
                     }
 
                 }

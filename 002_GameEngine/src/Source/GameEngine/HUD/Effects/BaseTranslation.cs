@@ -57,7 +57,7 @@ namespace GameEngine.HUD.Effects
                     }
                     else
                     {
-                        Vector2.Lerp(ref startPoint, ref targetOffset, elapsedTime / duration, out offset);
+                        Vector2.Lerp(ref startPoint, ref targetOffset, MathHelper.Min(elapsedTime / duration, 1), out offset);
                     }
                 }
                 else

@@ -43,8 +43,12 @@ namespace GameEngine
 
             if (Math.Abs(axis.LengthSquared() - 0.0f) < float.Epsilon)
             {
-                // The two vectors are parallel, no rotation is needed
-                return Quaternion.Identity;
+                // The two vectors are parallel: no rotation is needed, or half a turn where they point apart
+                if (Vector3.Dot(source, destination) >= 0)
+                    return Quaternion.Identity;
+                axis = Vector3.Cross(source, Math.Abs(source.X) < Math.Abs(source.Y) ? Vector3.UnitX : Vector3.UnitY);
+                axis.Normalize();
+                return Quaternion.CreateFromAxisAngle(axis, MathHelper.Pi);
             }
             else
             {

@@ -73,7 +73,7 @@ namespace GameEngine.HUD.Effects
                     }
                     else
                     {
-                        hudComponent.Transparency = MathHelper.Lerp(initialOpacity, targetOpacity, elapsedTime / duration);
+                        hudComponent.Transparency = MathHelper.Lerp(initialOpacity, targetOpacity, MathHelper.Min(elapsedTime / duration, 1));
                     }
                 }
                 else

@@ -76,6 +76,11 @@ namespace GameEngine
                     GamePad.SetVibration(playerI.PlayerIndex, slow, fast);
                 }
             }
+            else
+            {
+                foreach (PlayerInformation playerI in Core.SessionManager.LocalPlayers)
+                    GamePad.SetVibration(playerI.PlayerIndex, 0, 0);
+            }
             return UpdateFrequency.Normal;
 		}
 	}

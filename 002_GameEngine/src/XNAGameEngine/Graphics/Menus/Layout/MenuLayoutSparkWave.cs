@@ -95,7 +95,7 @@ namespace GameEngine.Menus.MenuLayouts
             particleSystem.GlobalValues[5] = screenWidth * entryPositionList[0].X - 25;                              //x-coord of the waves origin
             particleSystem.GlobalValues[6] = calculateY(particleSystem.GlobalValues[5]);                 //y-cood of the waves origin
             particleSystem.GlobalValues[7] = screenWidth * entryPositionList[0].X;                             //x-offest of particle layer
-            particleSystem.GlobalValues[8] = screenHeight * calculateY(particleSystem.GlobalValues[5]);          //y-offset of particle layer
+            particleSystem.GlobalValues[8] = calculateY(particleSystem.GlobalValues[5]);          //y-offset of particle layer
 
 
             particleSystem.DefaultParticleEmitColour = currentConfig.particlesDefaultColor.ToVector4();
@@ -154,7 +154,7 @@ namespace GameEngine.Menus.MenuLayouts
             particleSystem.GlobalValues[5] = screenWidth * Position.X + currentConfig.selectedEntryParticleOffsetX;
             particleSystem.GlobalValues[6] = calculateY(particleSystem.GlobalValues[5]);
             particleSystem.GlobalValues[7] = screenWidth * Position.X + currentConfig.selectedEntryParticleOffsetX;
-            particleSystem.GlobalValues[8] = screenHeight * calculateY(particleSystem.GlobalValues[5]);
+            particleSystem.GlobalValues[8] = calculateY(particleSystem.GlobalValues[5]);
         }
 
         private void updateParticleSystemValues()

@@ -210,6 +210,7 @@ namespace GameEngine
         {
             if (Core.SessionManager.LocalPlayers.Count == 0)
             {
+                Core.GameEngine.XnaComponents.Remove(_sharedDevice);
                 _sharedDevice = null;               
                 _fileOperations.Clear();
             }
@@ -342,6 +343,8 @@ namespace GameEngine
 
         IAsyncSaveDevice GetFileOperationDevice(SaveDeviceType deviceType)
         {
+            if (deviceType != SaveDeviceType.Shared && _playerDevices[(PlayerIndex)deviceType] != null)
+                return _playerDevices[(PlayerIndex)deviceType];
             return _sharedDevice;
         }
 
@@ -432,18 +435,19 @@ namespace GameEngine
                     PlayerIndex player = (PlayerIndex)SaveState.DeviceType;
                     containerName = PlayerContainerPrefix + Core.SessionManager.GetLocalPlayerByIndex(player).GamerTag;
                 }
+                SaveState.Error = null;
                 try
                 {
                     device.Save(containerName, SaveState.Filename, OnSaveAction);
                 }
-                catch (Exception)
-                { }
+                catch (Exception e)
+                {
+                    SaveState.Error = e;
+                }
             }
 
             public void DoCallback()
             {
-                SaveState.Error = null;
-
                 if (_saveCallback != null)
                 {
                     _saveCallback(SaveState);
@@ -516,9 +520,10 @@ namespace GameEngine
 
                     _saveDevice.Load(containerName, LoadState.Filename, OnLoadAction);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
                     LoadState.LoadedObject = null;
+                    LoadState.Error = e;
                 }
             }
 

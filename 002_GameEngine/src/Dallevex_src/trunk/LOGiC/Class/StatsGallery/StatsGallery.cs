@@ -983,7 +983,8 @@ namespace GameEngine.LOGiC
         {
             List<Achievements.MyAchievement> achievs = Core.MenuManager.ActivePlayer.Achievements.Achievements;
             string announceString = GetChipDescription(mPoint.CurrentChipIdx);
-            _statsAnnounce.SetText(announceString);
+            if (_statsAnnounce != null)
+                _statsAnnounce.SetText(announceString);
         }
 
         private string GetChipImageName(int index)

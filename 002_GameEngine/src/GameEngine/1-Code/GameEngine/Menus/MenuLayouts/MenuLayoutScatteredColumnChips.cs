@@ -345,6 +345,9 @@ namespace GameEngine.Menus.MenuLayouts
         public override void setRandomLayoutConfig()
         {
             menuAutoPosition.ResetScroll();
+
+            if (_randChip != null)
+                _randChip.ChipState = (_randChip.ChipState == MenuChipState.Special) ? MenuChipState.WaitingForNormalization : MenuChipState.Normal;
             
             FocusChip(MenuLayoutIndex.Random);
         }

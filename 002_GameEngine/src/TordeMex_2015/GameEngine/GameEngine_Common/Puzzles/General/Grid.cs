@@ -82,7 +82,7 @@ namespace PuzzleSimple
                     do
                     {
                         goOn = false;
-                        chip = chipList[(int)(MyMathHelper.GetRandFloat() * (chipList.Count - 1))];
+                        chip = chipList[MyMathHelper.Random.Next(chipList.Count)];
                         n--;
 
                         if (chip.isCorrect || chip.isSymetricCorrect) goOn = true;
@@ -1174,7 +1174,7 @@ namespace PuzzleSimple
                 case TutorialState.Scramble:
                     if (input.Buttons.A.OnPressed)
                     {
-                        if (doubleFaced) _tutorialState = TutorialState.FlipHorizontally;
+                        if (doubleFaced && hasSeeTutorial) _tutorialState = TutorialState.FlipHorizontally;
                         else _tutorialState = TutorialState.Move;
                     }
                     break;
