@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Graphics;
 
-namespace GameEngine.MireTor
+namespace GameEngine
 {
     internal class Light
     {
