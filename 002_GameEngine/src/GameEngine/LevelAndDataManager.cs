@@ -46,12 +46,12 @@ namespace GameEngine
 					 break;
 
 				case PuzzleType.Gallery:
-					 List<uint> gamegetActiveDisgnosisID = new List<uint>();
+					 List<uint> solvedMediaIDList = new List<uint>();
 					 PlayerInformation GalleryPlayer = Core.SessionManager.GetCurrentActivePlayer();
 					 if( GalleryPlayer != null )
-						  gamegetActiveDisgnosisID = GalleryPlayer.ScoreInformation.SolvedMediaIDList;
+						  solvedMediaIDList = GalleryPlayer.ScoreInformation.SolvedMediaIDList;
 
-					 roomAsDrawable = new MediaGallery( gamegetActiveDisgnosisID );
+					 roomAsDrawable = new MediaGallery( solvedMediaIDList );
 					 break;
 
 				case PuzzleType.Stats:
