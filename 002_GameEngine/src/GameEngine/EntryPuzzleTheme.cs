@@ -91,7 +91,7 @@ namespace GameEngine
                 ValueList.Add("Trial");
             }else
             {
-                for (int i = 0; i < 7; i++)
+                for (int i = 0; i < (int)MediaTheme.NumOfThemes; i++)
                 {
                     if (i == 0 && allowUnsolved || i != 0)
                     {

@@ -691,7 +691,7 @@ namespace GameEngine.LOGiC
             do
             {
 
-                int numberOfThemes = 7; // this is how many themes we have... Not that much but good to put it as a const I guess...
+                int numberOfThemes = (int)MediaTheme.NumOfThemes; // this is how many themes we have... Not that much but good to put it as a const I guess...
                 this.theme += themeJump;
                 if (theme < 0)
                     theme = numberOfThemes + numberOfThemes;

@@ -1311,7 +1311,7 @@ namespace GameEngine.LOGiC
                 bool bShouldTryNextTheme;
                 do
                 {
-                    int numAvailableThemes = 7;
+                    int numAvailableThemes = (int)MediaTheme.NumOfThemes;
                     theme += themeJump;
                     if (theme < 0)
                         theme = numAvailableThemes + numAvailableThemes;
