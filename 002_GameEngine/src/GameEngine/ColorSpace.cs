@@ -17,7 +17,7 @@ namespace GameEngine
             if (h1 < 1f)
             {
                 rgbaColor.X = chroma;
-                rgbaColor.Y = (float)x;
+                rgbaColor.Y = x;
             }
             else if (h1 < 2)
             {
@@ -63,7 +63,7 @@ namespace GameEngine
             {
                 if (rgbaColor.X == max) 
                 {
-                    hsvaColor.X = (float)((rgbaColor.Y - rgbaColor.Z) / delta);		// between yellow & magenta
+                    hsvaColor.X = (rgbaColor.Y - rgbaColor.Z) / delta;		// between yellow & magenta
                     if (hsvaColor.X < 0f)
                     {
                         hsvaColor.X += 6f;

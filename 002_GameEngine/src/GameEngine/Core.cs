@@ -183,8 +183,8 @@ namespace GameEngine
 
         public static UpdateFrequency Update(UpdateState updateState)
         {
-            TimeElapsed = (float)updateState.DeltaTimeSeconds;
-            TotalTimeElapsed = (float)updateState.TotalTimeSeconds;
+            TimeElapsed = updateState.DeltaTimeSeconds;
+            TotalTimeElapsed = updateState.TotalTimeSeconds;
 
             GameStateManager.Update(updateState);
             TimerManager.Update(updateState);

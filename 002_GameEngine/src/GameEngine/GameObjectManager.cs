@@ -18,14 +18,12 @@ namespace GameEngine
             //Initiallize
             foreach (GameObject g in _listObjects)
             {
-                GameObject gameObject = g as GameObject;
-                gameObject.Initialise();
+                g.Initialise();
             }
             //LoadContent
             foreach (GameObject g in _listObjects)
             {
-                GameObject gameObject = g as GameObject;
-                Core.LoaderManager.SynchronousLoadContent(gameObject, Core.GameEngine.Content);
+                Core.LoaderManager.SynchronousLoadContent(g, Core.GameEngine.Content);
             }
 
             _listObjects.Clear();

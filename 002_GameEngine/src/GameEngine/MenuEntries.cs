@@ -68,7 +68,7 @@ namespace GameEngine
                 {
                     t = t + Core.MenuGraphics.spacing;
                 }
-                t = t + (Math.Round((float)value, 1) * 10.0).ToString();
+                t = t + (Math.Round(value, 1) * 10.0).ToString();
                 
                 if (value < Max)
                 {
@@ -77,7 +77,7 @@ namespace GameEngine
             }
             else
             {
-                t = t + Core.MenuGraphics.spacing + (Math.Round((float)value, 1) * 10.0).ToString();
+                t = t + Core.MenuGraphics.spacing + (Math.Round(value, 1) * 10.0).ToString();
             }
             _entryText.SetText(t);
             base.PreDraw(state);

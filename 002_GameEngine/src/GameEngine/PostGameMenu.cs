@@ -598,7 +598,7 @@ namespace GameEngine
             string movesPerSecondString = "not available";
             if (Core.ScoreEngine.timePlayed.TotalSeconds != 0)
             {
-                double result = (double)(Core.ScoreEngine.MovesCounter) / (double)(Core.ScoreEngine.timePlayed.TotalSeconds);
+                double result = (double)(Core.ScoreEngine.MovesCounter) / Core.ScoreEngine.timePlayed.TotalSeconds;
                 if (result < 0.5)
                 {
                     movesPerSecondString = result.ToString("F3");

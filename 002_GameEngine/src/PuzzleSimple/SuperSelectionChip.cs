@@ -90,8 +90,8 @@ namespace PuzzleSimple
         {
             var colorLerper = colorFadeSpeed * state.DeltaTimeSeconds;
 
-            var idealColor = targetSolvedColor * (.95f*(float)Core.ScoreEngine.progressPercent + .05f) +
-                targetUnsolvedColor * (.95f * (1 - (float)Core.ScoreEngine.progressPercent) + .05f);
+            var idealColor = targetSolvedColor * (.95f*Core.ScoreEngine.progressPercent + .05f) +
+                targetUnsolvedColor * (.95f * (1 - Core.ScoreEngine.progressPercent) + .05f);
 
             extraHoldingColor = Core.GraphicsEngine.ColorTheme.FancyBackColor.ToVector4();
             extraHoldingColor.W = idealColor.W;//dont lerp the alpha on these

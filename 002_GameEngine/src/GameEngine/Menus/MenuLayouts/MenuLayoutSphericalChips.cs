@@ -111,8 +111,8 @@ namespace GameEngine.Menus.MenuLayouts
             menuLayout = new MenuLayoutConfig(0.45f, 0.04f, 7, 0.020796418f, screenHeight / 2.8f, 0.9f * ((2 * (float)Math.PI) / screenWidth), screenHeight / 3, 270f, 0f, Color.Lime);
             configList.Add(menuLayout);
 
-            currentConfig = (MenuLayoutConfig)configList[0].createCopy();
-            targetConfig = (MenuLayoutConfig)configList[0].createCopy();
+            currentConfig = configList[0].createCopy();
+            targetConfig = configList[0].createCopy();
         }
 
         private void setEntryPositions()
@@ -242,7 +242,7 @@ namespace GameEngine.Menus.MenuLayouts
             //ensure it's in range:
             if (tempCount >= configList.Count)
                 tempCount = 0;
-            targetConfig = (MenuLayoutConfig)configList[tempCount].createCopy();
+            targetConfig = configList[tempCount].createCopy();
 
             //set current too
             currentConfig = targetConfig;
@@ -285,7 +285,7 @@ namespace GameEngine.Menus.MenuLayouts
             this.AlphaEnabled = true;
             this.DepthTestEnabled = false;
             Color c=  Core.GraphicsEngine.ColorTheme.MenuSelectionChipColor;
-            c.A = (byte)(178);
+            c.A = 178;
             SetAllFacesColor( c);
             cam3d = new Camera3D();
             cam3d.LookAt(Vector3.Zero, 0.5f*Vector3.UnitZ, Vector3.Up);
@@ -338,7 +338,7 @@ namespace GameEngine.Menus.MenuLayouts
             Color fc = Core.GraphicsEngine.ColorTheme.MenuSelectionChipColor;
             if (Core.MenuManager.CurrentScreen.MenuState == MenuState.Inactive)
             {
-                fc.A = (byte)(0);
+                fc.A = 0;
                 this.SetAllFacesColor(fc);                
             }
             else

@@ -120,7 +120,7 @@ namespace GameEngine.Menus.MenuLayouts
             bool isNearChip;
             do
             {
-                float angle = MyMathHelper.GetRandFloat() * (float)MyMathHelper.DoublePi;
+                float angle = MyMathHelper.GetRandFloat() * MyMathHelper.DoublePi;
 
                 float radius = MyMathHelper.GetRandFloat() * (radiusMax - radiusMin) + radiusMin;
                 pos.X = radius * (float)Math.Cos(angle);
