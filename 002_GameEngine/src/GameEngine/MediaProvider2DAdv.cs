@@ -174,13 +174,12 @@ namespace GameEngine
         /// </returns>
         public override bool isLoadingComplete()
         {
-            bool tmpX = true;
             if (this.textureProvider != null)
             {
-                return tmpX = this.textureProvider.loadingComplete;
+                return this.textureProvider.loadingComplete;
             }
 
-            return tmpX;
+            return true;
         }
 
         /// <summary>
